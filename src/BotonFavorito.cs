@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public class BotonFavorito: MonoBehaviour {
+	public string fileName;
+	ControlDBV2 controladorDB;
+
+	// Use this for initialization
+	void Start () {
+		if(controladorDB == null)
+			if(GameObject.Find("DBController") != null)
+				controladorDB = GameObject.Find("DBController").GetComponent<ControlDBV2>();
+	}
+	
+	public void DespliegaFavorito () {
+		int TIpoOverlay = -1;
+		// Single quotes are doubled so the name stays inside the SQL string literal.
+		string fileNameSql = (fileName ?? string.Empty).Replace("'", "''");
+		TIpoOverlay = controladorDB.SelectInt("SELECT ID_Tipo_Overlay FROM Overlays WHERE Overlay = '" + fileNameSql +"'", "ID_Tipo_Overlay");
+		try{
+			// Type 2 plays the file full screen from persistent storage; any other type, including
+			// -1, opens the model viewer.
+			if (TIpoOverlay == 2)
+			{
+				Handheld.PlayFullScreenMovie(Application.persistentDataPath + "/" + fileName, Color.black) ;
+			}else	//En caso de ser cualquier otra cosa asumimos que es un modelo
+			{
+				ModeloViewer(fileName);
+			}
+		}catch( System.Exception e) {
+			Debug.Log("!!!ERROR DespliegaFavorito : " + e.Message);
+		}
+	}
+	
+	void ModeloViewer (string modeloName)
+	{
+		// The file name is passed to the next scene through PlayerPrefs.
+		PlayerPrefs.SetString("Aumendato", modeloName);
+		Application.LoadLevel("ModeloView");
+	}
+	
+	public void Destruye()
+	{
+		Destroy (gameObject);
+	}
+}

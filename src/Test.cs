@@ -1,0 +1,34 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class Test : MonoBehaviour 
+{
+	private WWW www;
+		
+    void Start()
+    {
+        StartCoroutine(LoadBundle());
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    /// <summary>
+    /// Loads one image and applies it as this object's main texture after the request finishes.
+    /// </summary>
+    public IEnumerator LoadBundle()
+    {
+        www = new WWW("203.0.113.20/index.php?archivo=12345.index.jpg");
+        // Yielding the WWW suspends the coroutine until the download completes.
+        yield return www;
+
+        print("Is Done: " + www.isDone);
+
+        // Needs a Renderer on this GameObject.
+        GetComponent<Renderer>().material.mainTexture = www.texture;
+    }
+}
