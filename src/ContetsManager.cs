@@ -334,7 +334,6 @@ public class ContetsManager : MonoBehaviour {
                     print(bundleURL);
                 // The destination is rebuilt from this element's name and not taken from
                 // rutaArchivo, because the shared field may point at a different element by now.
-                // The File.Exists check below still uses rutaArchivo.
                 string destino = Application.persistentDataPath + "/" + objetos[nAumentado].nombreObj;
                 if (!EnCarpetaDatos(destino))
                 {
@@ -345,7 +344,7 @@ public class ContetsManager : MonoBehaviour {
                 }
                 File.WriteAllBytes(destino, www.bytes);
                 ClearAllCache();
-                if (File.Exists(rutaArchivo))
+                if (File.Exists(destino))
                 {
                     controladorDB.InsertNewAumentado(objetos[nAumentado], imageName, imagekey);
                     // Only the first element is shown right after its download, and only there is
@@ -409,7 +408,8 @@ public class ContetsManager : MonoBehaviour {
         }
         if (DEBUG)
             Debug.Log("Empieza Load Asset");
-        www = new WWW("file://" + Application.persistentDataPath + "/" + objetos[nAumentado].nombreObj);
+        // A local www: the shared field belongs to the download, and LoadTodo runs several loads at once.
+        WWW www = new WWW("file://" + Application.persistentDataPath + "/" + objetos[nAumentado].nombreObj);
 
         yield return www;
         if (DEBUG)

@@ -106,6 +106,32 @@ public class ControlAvance : MonoBehaviour {
 	}
 	
 	void Avanza(){
+		Vector3 actual = transformacion == transformaciones.ESCALA ? target.localScale : transformacion == transformaciones.POSICION ? target.position : target.localRotation.eulerAngles;
+		// The first advance starts the pass from where the target stands, as IniciaAvance would.
+		if (slerpTime == 0) {
+			iniPos = actual;
+			slerpTime = Time.time;
+		}
+		// Same motion as Avanza.cs: a Lerp whose factor grows with the time since the pass began.
+		actual = Vector3.Lerp(actual, endPos, (Time.time - slerpTime) * Time.deltaTime * speed);
+		bool llego = Mathf.Abs(actual.x - endPos.x) < tolerancia && Mathf.Abs(actual.y - endPos.y) < tolerancia && Mathf.Abs(actual.z - endPos.z) < tolerancia;
+		if (llego) {
+			actual = endPos;
+		}
+		switch (transformacion) {
+		case ControlAvance.transformaciones.ESCALA:
+			target.localScale = actual;
+			break;
+		case ControlAvance.transformaciones.POSICION:
+			target.position = actual;
+			break;
+		case ControlAvance.transformaciones.ROTACION:
+			target.localRotation = Quaternion.Euler(actual);
+			break;
+		}
+		if (llego) {
+			TerminoAvance ();
+		}
 	}
 	
 	/// <summary>

@@ -114,10 +114,11 @@ public class ControlDBV2 : MonoBehaviour {
 		}
 
 		// Files are removed through cManager only when the purge reported success and a
-		// ContetsManager is assigned.
+		// ContetsManager is assigned. Their names are read before the purge deletes the rows
+		// that name them.
+		List<string> imagenes = ListaImgBorrar();
 		if(BorraObjetosViejos()&& cManager != null )
 		{
-			List<string> imagenes = ListaImgBorrar();
 			for(int i = 0 ; i < imagenes.Count;i++)
 			{
 				cManager.BorrarArchivoXNombre(imagenes[i]);

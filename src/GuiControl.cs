@@ -132,7 +132,7 @@ public class GuiControl : MonoBehaviour {
 
 		cambiaActual = cambiaQR;
 		lerpTime = 0.0f;
-		tiempoEspera = Time.time;
+		tiempoEspera = 0;
 
 		Debug.Log("-----Nivel playerPref : " + PlayerPrefs.GetString("NivelAnterior", "nulo"));
 
@@ -366,6 +366,7 @@ public class GuiControl : MonoBehaviour {
 			tiempoEspera += Time.deltaTime;
 			if(tiempoEspera >= 10){
 				tiempoEspera = 0;
+				lerpTime = 0.0f;
 				subeBaja = 2;
 			}
 		}

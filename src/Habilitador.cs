@@ -50,12 +50,13 @@ public class Habilitador : MonoBehaviour
 			if(contentsM.trackLost && anteiorTrakFound || !contentsM.trackLost && !anteiorTrakFound)
 			{
 				if(!cambioTrack){cambioTrack = true;}
+				anteiorTrakFound = !contentsM.trackLost;
 			}			
 	
-			// Deactivates the targets when tracking is lost and a change is marked. Every other
-			// frame reactivates them.
+			// On a marked change, deactivates the targets when tracking is lost and reactivates
+			// them when it is found.
 			if (contentsM.trackLost && cambioTrack){Activar(false);cambioTrack=false;}	
-			else{cambioTrack=false;Activar(true);}	
+			else if(cambioTrack){cambioTrack=false;Activar(true);}	
 		}
 		
 		// Versión escritorio con botonazo

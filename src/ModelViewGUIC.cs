@@ -24,11 +24,6 @@ public class ModelViewGUIC : MonoBehaviour
 		{
 			Application.LoadLevel ("RAScene");
 		}
-		
-		if (Input.GetKeyDown(KeyCode.Escape))
-		{
-			Application.Quit();
-		}	
 	}
 	
 	void OnGUI()

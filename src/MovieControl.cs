@@ -237,8 +237,20 @@ public class MovieControl : MonoBehaviour
 		fullS = !fullS;
 	}
 	
+	//el primer llamado inicia la espera; si el video sigue sin estar listo despues de tiempoToleracia se borra
 	public void BorraVideoPorRetardo(string errorInfo = "")
 	{
+		if(videoNoReadyTime <= 0f)
+		{
+			StartTiempoEspera();
+		}
+		else if(Time.time - videoNoReadyTime > tiempoToleracia)
+		{
+			Debug.Log("!!!ERROR el video no estuvo listo en " + tiempoToleracia + " s, " + errorInfo);
+			esperando = false;
+			videoNoReadyTime = 0f;
+			BorraVideoPorError();
+		}
 	}
 	
 	//borrar videos en la base de datos y el archivo, para que se vuelva a descargar el archivo

@@ -515,6 +515,7 @@ public class NewGUI : MonoBehaviour {
 			} else {
 				estadoActual = Estados.VISUALIZANDO;
 			}
+			previewAbierto = false;
 		}
 		if(previewImg!=null){
 			GUI.DrawTexture(new Rect(anchoScreen*0.25f,altoScreen*0.25f,anchoScreen*0.5f,altoScreen*0.5f),previewImg);

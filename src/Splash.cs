@@ -133,10 +133,8 @@ public class Splash : MonoBehaviour {
 					// A matching header with a different question count still downloads again.
 					if(GlobalControl.Instance.LocalCopyOfData.CurrentQuestions != GlobalControl.Instance.localCopyOfQuestionCollection.Question.Count)
 					{	
-						// StartCoroutine returns at the download's first yield, so SaveData runs
-						// before the new questions arrive.
+						GlobalControl.Instance.savedQuestionData = GlobalControl.Instance.LocalCopyOfData;
 						StartCoroutine ( QuestionsDownload() );
-						GlobalControl.Instance.SaveData();
 						Debug.Log("No coincide el tamano del update con el de las preguntas");
 					}
 					
@@ -160,7 +158,6 @@ public class Splash : MonoBehaviour {
 					
 					
 					StartCoroutine ( QuestionsDownload() );
-					GlobalControl.Instance.SaveData();
 				}
 				
 				
@@ -178,7 +175,6 @@ public class Splash : MonoBehaviour {
 				
 				
 				StartCoroutine ( QuestionsDownload() );
-				GlobalControl.Instance.SaveData();
 			}
 			
 			
@@ -224,6 +220,7 @@ public class Splash : MonoBehaviour {
 			// After this assignment both collections share one list, so a change through either
 			// shows in both.
 			GlobalControl.Instance.savedQuestionCollection.Question = remoteCopyOfQuestionCollection.Question;
+			GlobalControl.Instance.SaveData();
 			
 			QuestionObject Pregunta = remoteCopyOfQuestionCollection.Question.Find(
 				QuestionObject => QuestionObject.QuestionID == 1 );

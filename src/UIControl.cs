@@ -282,7 +282,13 @@ public class UIControl : MonoBehaviour {
 	}
 	
 	//ESCANEO VISIBILIDAD
-	public void EscaneandoVisibilidad(bool visibilidad){ }
+	public void EscaneandoVisibilidad(bool visibilidad){
+		// The scanning indicator is the "Escaneando" child of this object.
+		Transform escaneando = transform.Find("Escaneando");
+		if(escaneando != null){
+			escaneando.gameObject.SetActive(visibilidad);
+		}
+	}
 	
 	//AGREGA FAVORITOS
 	public void AgregarFavoritos(){
@@ -488,6 +494,7 @@ public class UIControl : MonoBehaviour {
 	
 	private void AgregaFavorito(string nombre, int tipo){
 		Transform favGO = Instantiate(favPref) as Transform;
+		favGO.SetParent(scroll, false);
 		// Tipo 2 gets the video icon. Every other value keeps the prefab's icon.
 		if(tipo == 2){//tipo 2 es video
 			favGO.Find ("3D").GetComponent<Image>().sprite = videoSprite;
