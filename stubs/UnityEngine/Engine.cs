@@ -29,7 +29,10 @@ namespace UnityEngine
 		/// <summary>Forgets every object, as a new start of the program.</summary>
 		public static void Reset ()
 		{
-			foreach (GameObject g in objects.ToArray ()) g.destroyed = true;
+			foreach (GameObject g in objects.ToArray ()) {
+				g.destroyed = true;
+				foreach (Component c in g.components) c.destroyed = true;
+			}
 			objects.Clear (); kept.Clear (); awake.Clear (); pendingStart.Clear (); coroutines.Clear (); toDestroy.Clear ();
 			levelToLoad = null; Levels.Clear (); ScenesFolder = null;
 			Time.Reset ();
