@@ -15,11 +15,10 @@ namespace UnityEngine
 	[Serializable]
 	public class AnimationState
 	{
-		public string name = "";
-		public float length;
+		internal string name = "";
+		internal float length;
 		public float time;
 		public float speed = 1f;
-		public WrapMode wrapMode = WrapMode.Default;
 		internal bool enabled;
 		public AnimationState () { }
 		public override string ToString ()
@@ -84,10 +83,9 @@ namespace UnityEngine
 			foreach (AnimationState s in states) {
 				if (!s.enabled) continue;
 				s.time += Time.deltaTime * s.speed;
-				WrapMode m = s.wrapMode != WrapMode.Default ? s.wrapMode : mode;
 				bool past = s.speed >= 0f ? s.time >= s.length : s.time <= 0f;
 				// Once (and Default) ends the clip at its end and rewinds it; the other modes run on.
-				if (past && (m == WrapMode.Once || m == WrapMode.Default)) {
+				if (past && (mode == WrapMode.Once || mode == WrapMode.Default)) {
 					s.enabled = false;
 					s.time = 0f;
 					Debug.Log ("[Animation] " + name + " ends " + s.name);
@@ -118,18 +116,14 @@ namespace UnityEngine
 				Debug.Log ("[Animator] " + name + " " + param + " = " + Convert.ToString (value, CultureInfo.InvariantCulture));
 			parameters [param] = value;
 		}
-		T Get<T> (string param)
+		public void SetBool (string name, bool value) { Set (name, value); }
+		public bool GetBool (string name)
 		{
 			object v;
-			return param != null && parameters.TryGetValue (param, out v) && v is T ? (T)v : default (T);
+			return name != null && parameters.TryGetValue (name, out v) && v is bool && (bool)v;
 		}
-
-		public void SetBool (string name, bool value) { Set (name, value); }
-		public bool GetBool (string name) { return Get<bool> (name); }
 		public void SetInteger (string name, int value) { Set (name, value); }
-		public int GetInteger (string name) { return Get<int> (name); }
 		public void SetFloat (string name, float value) { Set (name, value); }
-		public float GetFloat (string name) { return Get<float> (name); }
 		/// <summary>Ends playback of recorded frames; nothing is ever recorded here, so the state stays as it is.</summary>
 		public void StopPlayback () { }
 	}

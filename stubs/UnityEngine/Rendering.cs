@@ -41,9 +41,9 @@ namespace UnityEngine
 		public Vector2 mainTextureScale { get { return GetTextureScale ("_MainTex"); } set { SetTextureScale ("_MainTex", value); } }
 		Texture GetTexture (string name) { Texture t; return textures.TryGetValue (name, out t) ? t : null; }
 		public void SetTextureOffset (string name, Vector2 offset) { offsets [name] = offset; }
-		public Vector2 GetTextureOffset (string name) { Vector2 v; return offsets.TryGetValue (name, out v) ? v : Vector2.zero; }
+		Vector2 GetTextureOffset (string name) { Vector2 v; return offsets.TryGetValue (name, out v) ? v : Vector2.zero; }
 		public void SetTextureScale (string name, Vector2 scale) { scales [name] = scale; }
-		public Vector2 GetTextureScale (string name) { Vector2 v; return scales.TryGetValue (name, out v) ? v : Vector2.one; }
+		Vector2 GetTextureScale (string name) { Vector2 v; return scales.TryGetValue (name, out v) ? v : Vector2.one; }
 		public void SetFloat (string name, float value) { floats [name] = value; }
 		public float GetFloat (string name) { float v; return floats.TryGetValue (name, out v) ? v : 0f; }
 	}
