@@ -23,7 +23,7 @@ public class EsceneManager : MonoBehaviour {
 		// place the model.
 		objParam = dbCtrl.SelectParametros(PlayerPrefs.GetString("Aumendato"));
 
-		if( objParam == null){
+		if( objParam == null || objParam.sca == null){
 			objParam = new AumParam();
 
 			objParam.rot = "0;0;0";

@@ -35,11 +35,12 @@ public class OrbitMouseC : MonoBehaviour {
 	{
 		Debug.Log("------------------ Inicio Model View ---------------");
 
-		// A null result means no stored parameters, so identity values are used. Version 0 counts
+		// A null result or one without a stored scale means no stored parameters (SelectParametros
+		// gives empty fields when no row matches), so identity values are used. Version 0 counts
 		// as 2 so the scene scaling in DespliegaAumentado applies.
 		objParam = dbCtrl.SelectParametros (PlayerPrefs.GetString ("Aumendato"));
 		
-		if (objParam == null) 
+		if (objParam == null || objParam.sca == null) 
 		{
 			objParam 			= new AumParam();
 			objParam.rot 		= "0;0;0";

@@ -180,7 +180,8 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get { return Environment.MachineName + "-player"; } }
-		public static bool supportsGyroscope { get { return false; } }
+		/// <summary>Whether the device has a gyroscope (none unless a test or the Player says so).</summary>
+		public static bool supportsGyroscope { get; set; }
 	}
 
 	public class TextAsset : Object
