@@ -24,6 +24,11 @@ public class ModelViewGUIC : MonoBehaviour
 		{
 			Application.LoadLevel ("RAScene");
 		}
+		
+		if (Input.GetKeyDown(KeyCode.Escape))
+		{
+			Application.Quit();
+		}	
 	}
 	
 	void OnGUI()

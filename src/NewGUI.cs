@@ -345,7 +345,7 @@ public class NewGUI : MonoBehaviour {
 		fontStyle.fontSize = 18 * Mathf.RoundToInt((altoScreen / anchoScreen));
 		fontStyle.normal.textColor = new Color(0.36470588235294117647058823529412f, 0.37647058823529411764705882352941f, 0.38823529411764705882352941176471f, 1.0f);
 		// Opening slides left until the panel reaches 99% of a quarter width. Closing slides right
-		// until it passes the screen width, then returns to scanning.
+		// until it reaches the screen width, then returns to scanning.
 		if(menuMov > (anchoScreen*0.25f)*0.99f && opening){
 			menuMov -= mPixelMovement * Time.deltaTime;
 			Debug.Log ("1.- menuMov" + menuMov);
@@ -353,7 +353,7 @@ public class NewGUI : MonoBehaviour {
 		}else if(menuMov < anchoScreen && !opening){
 			menuMov += mPixelMovement * Time.deltaTime; 
 			Debug.Log ("2.- menuMov" + menuMov);
-		} else if (menuMov > anchoScreen && !opening) {
+		} else if (menuMov >= anchoScreen && !opening) {
 			estadoActual = Estados.ESCANEANDO;
 		}
 		fontStyle.alignment = TextAnchor.MiddleLeft;
@@ -436,12 +436,12 @@ public class NewGUI : MonoBehaviour {
 			listaFavoritos = controladorDB.ListaFavoritos();
 		}
 		// Slides right from -width/1.25 until it reaches about 0. Closing reverses this, and the
-		// GUI returns to scanning once it is back past -width/1.25.
+		// GUI returns to scanning once it is back at -width/1.25.
 		if(menuMov < 0.01f && opening){
 			menuMov += mPixelMovement * Time.deltaTime; 
 		}else if(menuMov > -anchoScreen/1.25f && !opening){
 			menuMov -= mPixelMovement * Time.deltaTime;
-		} else if (menuMov < -anchoScreen/1.25f && !opening) {
+		} else if (menuMov <= -anchoScreen/1.25f && !opening) {
 			estadoActual = Estados.ESCANEANDO;
 		}
 		foreach(Touch touch in Input.touches) {

@@ -2,14 +2,12 @@
 // no Facebook here. It keeps the SDK's state, initialized and signed in (the sign-in is accepted, as
 // a user would, and kept in the data folder like the SDK keeps its session), and writes each post
 // the app makes to fb-posts.txt in persistentDataPath.
-using System;
 using System.IO;
 using UnityEngine;
 
 namespace Facebook
 {
 	public delegate void InitDelegate ();
-	public delegate void HideUnityDelegate (bool isUnityShown);
 	public delegate void FacebookDelegate (FBResult result);
 
 	public class FBResult
@@ -35,7 +33,7 @@ public static class FB
 	public static bool IsInitialized { get { return initializedIn == Application.persistentDataPath; } }
 	public static bool IsLoggedIn { get { return IsInitialized && File.Exists (Session); } }
 
-	public static void Init (Facebook.InitDelegate onInitComplete, Facebook.HideUnityDelegate onHideUnity = null, string authResponse = null)
+	public static void Init (Facebook.InitDelegate onInitComplete)
 	{
 		initializedIn = Application.persistentDataPath;
 		Debug.Log ("[FB.Init] " + (IsLoggedIn ? "signed in" : "not signed in"));

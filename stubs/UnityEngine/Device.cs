@@ -87,7 +87,6 @@ namespace UnityEngine
 	}
 
 	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
 
 	/// <summary>The device's full-screen movie player: logs the file it would play and says whether it is there.</summary>
 	public static class Handheld

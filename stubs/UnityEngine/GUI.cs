@@ -3,7 +3,6 @@
 // `screen`. Controls follow the mouse in GUI coordinates (origin top left, y down): a button is
 // true in the frame in which the mouse button goes up inside it, and that release is then used up;
 // sliders and scrollbars follow a press that starts inside them and its drag.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -21,7 +20,6 @@ namespace UnityEngine
 
 	public class GUIStyle
 	{
-		public string name { get; set; } = "";
 		public GUIStyleState normal { get; set; } = new GUIStyleState ();
 		public TextAnchor alignment { get; set; }
 		public int fontSize { get; set; }
@@ -29,7 +27,6 @@ namespace UnityEngine
 		public GUIStyle () { }
 		public GUIStyle (GUIStyle other)
 		{
-			name = other.name;
 			normal = new GUIStyleState { background = other.normal.background, textColor = other.normal.textColor };
 			alignment = other.alignment;
 			fontSize = other.fontSize;
@@ -39,11 +36,9 @@ namespace UnityEngine
 
 	public class GUISkin : Object
 	{
-		public GUIStyle button { get; set; } = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter };
-		public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
-		public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
-		public GUIStyle horizontalSlider { get; set; } = new GUIStyle { name = "horizontalslider" };
-		public GUIStyle verticalScrollbar { get; set; } = new GUIStyle { name = "verticalscrollbar" };
+		public GUIStyle button { get; set; } = new GUIStyle { alignment = TextAnchor.MiddleCenter };
+		public GUIStyle label { get; set; } = new GUIStyle ();
+		public GUIStyle textField { get; set; } = new GUIStyle ();
 	}
 
 	public sealed class GUILayoutOption
@@ -78,6 +73,7 @@ namespace UnityEngine
 			changed = false;
 			current = null;
 			offset = Vector2.zero;
+			GUILayout.Reset ();
 		}
 
 		internal static void EndFrame ()
@@ -196,6 +192,8 @@ namespace UnityEngine
 		}
 
 		public static void EndArea () { if (areas.Count > 0) GUI.offset = areas.Pop (); }
+
+		internal static void Reset () { areas.Clear (); }
 
 		/// <summary>Records the view and its scroll position; the position comes back as it went in (the scripts move it themselves).</summary>
 		public static Vector2 BeginScrollView (Vector2 scrollPosition, params GUILayoutOption[] options)
