@@ -539,7 +539,7 @@ public class ContetsManager : MonoBehaviour {
                 CreaVideoGO(nAumentado);
             else
             {
-                Destroy(imageTg.transform.Find("Video").gameObject);
+                DestroyImmediate(imageTg.transform.Find("Video").gameObject);
                 CreaVideoGO(nAumentado);
             }
             // When tracking is lost, the video object is created but hidden instead of started.
