@@ -23,7 +23,6 @@ namespace UnityEngine
 			}
 		}
 		public static string streamingAssetsPath = Path.Combine (SourceFolder, "StreamingAssets");
-		public static string dataPath { get { return persistentDataPath; } }
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string loadedLevelName { get; internal set; } = "";
@@ -41,7 +40,6 @@ namespace UnityEngine
 		public static int height = 1280;
 		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
 		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
-		public static int sleepTimeout;
 	}
 
 	public static class Time
@@ -50,8 +48,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get { return FrameTime; } }
 		public static int frameCount { get; private set; }
-		public static float timeScale = 1f;
-		public static float realtimeSinceStartup { get { return time; } }
 		internal static void Advance () { frameCount++; time = frameCount * FrameTime; }
 		internal static void Reset () { frameCount = 0; time = 0f; }
 	}
@@ -94,11 +90,9 @@ namespace UnityEngine
 		public static bool GetMouseButton (int b) { return b == 0 && button; }
 		public static bool GetMouseButtonDown (int b) { return b == 0 && down; }
 		public static bool GetMouseButtonUp (int b) { return b == 0 && up; }
-		public static bool GetButton (string name) { return name == "Fire1" && button; }
 		public static bool GetButtonDown (string name) { return name == "Fire1" && down; }
 		public static bool GetButtonUp (string name) { return name == "Fire1" && up; }
 		public static bool GetKeyDown (KeyCode k) { return keys.Contains (k); }
-		public static bool GetKey (KeyCode k) { return keys.Contains (k); }
 		public static float GetAxis (string name) { return 0f; }
 
 		// ---- set by the Player (screen pixels with the origin at the top left) ----
@@ -162,9 +156,6 @@ namespace UnityEngine
 		public static int GetInt (string key, int def) { string v = Get (key, "i:"); return v == null ? def : int.Parse (v); }
 		public static float GetFloat (string key) { return GetFloat (key, 0f); }
 		public static float GetFloat (string key, float def) { string v = Get (key, "f:"); return v == null ? def : float.Parse (v, System.Globalization.CultureInfo.InvariantCulture); }
-		public static bool HasKey (string key) { return Values ().ContainsKey (key); }
-		public static void DeleteKey (string key) { Values ().Remove (key); Save (); }
-		public static void DeleteAll () { Values ().Clear (); Save (); }
 		/// <summary>Every key with its value, for the Player's `prefs`.</summary>
 		public static IEnumerable<KeyValuePair<string, string>> All () { return Values ().OrderBy (p => p.Key).Select (p => new KeyValuePair<string, string> (p.Key, p.Value.Substring (2))); }
 	}

@@ -212,15 +212,6 @@ namespace UnityEngine
 			coroutines.RemoveAll (c => c.done);
 		}
 
-		internal static IEnumerator Later (MonoBehaviour owner, string method, float time, float repeat)
-		{
-			yield return new WaitForSeconds (time);
-			do {
-				Invoke (owner, method, null);
-				if (repeat >= 0f) yield return new WaitForSeconds (repeat);
-			} while (repeat >= 0f);
-		}
-
 		// ---- destroy, keep, clone ----
 
 		internal static void ScheduleDestroy (Object obj, float delay) { toDestroy.Add (new KeyValuePair<Object, float> (obj, Time.time + delay)); }
@@ -278,10 +269,8 @@ namespace UnityEngine
 		static GameObject CopyTree (GameObject src, Transform parent, Dictionary<Object, Object> map)
 		{
 			GameObject g = new GameObject (src.name);
-			g.awakened = false;
 			g.active = src.active;
 			g.tag = src.tag;
-			g.layer = src.layer;
 			map [src] = g;
 			map [src.transform] = g.transform;
 			if (parent != null) g.transform.SetParent (parent, false);
@@ -292,7 +281,6 @@ namespace UnityEngine
 				if (!(c is Transform) && !c.destroyed) map [c] = NewComponent (c.GetType (), g);
 			foreach (Transform child in src.transform.children.ToArray ())
 				CopyTree (child.gameObject, g.transform, map);
-			g.awakened = true;
 			return g;
 		}
 

@@ -48,7 +48,6 @@ namespace UnityEngine
 			t.rotation = rotation;
 			return copy;
 		}
-		public static T Instantiate<T> (T original) where T : Object { return (T)Engine.Clone (original); }
 
 		public static T FindObjectOfType<T> () where T : Object { return (T)FindObjectOfType (typeof (T)); }
 		public static Object FindObjectOfType (Type type) { return FindObjectsOfType (type).FirstOrDefault (); }
@@ -63,7 +62,6 @@ namespace UnityEngine
 	{
 		internal List<Component> components = new List<Component> ();
 		internal bool active = true;
-		internal bool awakened;
 		Transform tr;
 
 		public GameObject () : this ("New Game Object") { }
@@ -74,16 +72,13 @@ namespace UnityEngine
 			tr.go = this;
 			components.Add (tr);
 			Engine.Register (this);
-			awakened = true;
 		}
 
 		public Transform transform { get { return tr; } }
 		public GameObject gameObject { get { return this; } }
 		public string tag { get; set; } = "Untagged";
-		public int layer { get; set; }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (tr.parent == null || tr.parent.gameObject.activeInHierarchy) && !destroyed; } }
-		public bool CompareTag (string t) { return tag == t; }
 
 		public void SetActive (bool value)
 		{
@@ -94,18 +89,8 @@ namespace UnityEngine
 			else if (was && !activeInHierarchy) Engine.Deactivated (this);
 		}
 
-		public T AddComponent<T> () where T : Component { return (T)AddComponent (typeof (T)); }
-		public Component AddComponent (Type type)
-		{
-			Component c = Engine.NewComponent (type, this);
-			Engine.SetSerializerDefaults (c);
-			if (awakened && activeInHierarchy) Engine.AwakeComponent (c);
-			return c;
-		}
-
 		public T GetComponent<T> () { return (T)(object)GetComponent (typeof (T)); }
 		public Component GetComponent (Type type) { return components.FirstOrDefault (c => type.IsInstanceOfType (c) && !c.destroyed); }
-		public Component GetComponent (string type) { return components.FirstOrDefault (c => c.GetType ().Name == type && !c.destroyed); }
 		public T[] GetComponents<T> () { return components.Where (c => c is T && !c.destroyed).Cast<T> ().ToArray (); }
 		public T GetComponentInChildren<T> () { return GetComponentsInChildren<T> (false).FirstOrDefault (); }
 		public T GetComponentInChildren<T> (bool includeInactive) { return GetComponentsInChildren<T> (includeInactive).FirstOrDefault (); }
@@ -123,22 +108,9 @@ namespace UnityEngine
 			foreach (Transform child in g.transform.children.ToArray ())
 				Collect (child.gameObject, includeInactive, found);
 		}
-		public T GetComponentInParent<T> ()
-		{
-			for (Transform t = tr; t != null; t = t.parent) {
-				T c = t.gameObject.GetComponent<T> ();
-				if (c != null && !c.Equals (null)) return c;
-			}
-			return default (T);
-		}
 
-		public void SendMessage (string method) { Engine.Send (this, method, null); }
-		public void SendMessage (string method, object value) { Engine.Send (this, method, new object[] { value }); }
 
 		public static GameObject Find (string name) { return Engine.Find (name); }
-		public static GameObject FindWithTag (string tag) { return FindGameObjectWithTag (tag); }
-		public static GameObject FindGameObjectWithTag (string tag) { return FindGameObjectsWithTag (tag).FirstOrDefault (); }
-		public static GameObject[] FindGameObjectsWithTag (string tag) { return Engine.AllObjects ().Where (g => g.activeInHierarchy && g.tag == tag).ToArray (); }
 
 		// Unity 4's shortcuts.
 		public Renderer renderer { get { return GetComponent<Renderer> (); } }
@@ -160,19 +132,13 @@ namespace UnityEngine
 		internal virtual void OnFrame () { }
 		public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag (string t) { return go.tag == t; }
 
 		public T GetComponent<T> () { return go.GetComponent<T> (); }
-		public Component GetComponent (Type type) { return go.GetComponent (type); }
-		public Component GetComponent (string type) { return go.GetComponent (type); }
 		public T[] GetComponents<T> () { return go.GetComponents<T> (); }
 		public T GetComponentInChildren<T> () { return go.GetComponentInChildren<T> (); }
 		public T GetComponentInChildren<T> (bool includeInactive) { return go.GetComponentInChildren<T> (includeInactive); }
 		public T[] GetComponentsInChildren<T> () { return go.GetComponentsInChildren<T> (false); }
 		public T[] GetComponentsInChildren<T> (bool includeInactive) { return go.GetComponentsInChildren<T> (includeInactive); }
-		public T GetComponentInParent<T> () { return go.GetComponentInParent<T> (); }
-		public void SendMessage (string method) { go.SendMessage (method); }
-		public void SendMessage (string method, object value) { go.SendMessage (method, value); }
 
 		public Renderer renderer { get { return go.renderer; } }
 		public Collider collider { get { return go.collider; } }
@@ -211,19 +177,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
 		public Coroutine StartCoroutine (IEnumerator routine) { return Engine.StartCoroutine (this, routine); }
-		public Coroutine StartCoroutine (string methodName)
-		{
-			object r = Engine.Invoke (this, methodName, null);
-			return r is IEnumerator ? Engine.StartCoroutine (this, (IEnumerator)r) : null;
-		}
-		public void StopCoroutine (IEnumerator routine) { Engine.StopCoroutines (this, routine); }
-		public void StopCoroutine (Coroutine routine) { if (routine != null) Engine.StopCoroutines (this, routine.routine); }
-		public void StopAllCoroutines () { Engine.StopCoroutines (this, null); }
-		public void Invoke (string methodName, float time) { Engine.StartCoroutine (this, Engine.Later (this, methodName, time, -1f)); }
-		public void InvokeRepeating (string methodName, float time, float repeatRate) { Engine.StartCoroutine (this, Engine.Later (this, methodName, time, repeatRate)); }
-		public void CancelInvoke () { Engine.StopCoroutines (this, null); }
 		public static void print (object message) { Debug.Log (message); }
 	}
 

@@ -125,7 +125,6 @@ namespace UnityEngine
 			}
 			set { projection = value; Debug.Log ("[Camera] " + name + " projection set, x scale " + value.m00.ToString ("0.###")); }
 		}
-		public void ResetProjectionMatrix () { projection = null; }
 
 		float TanHalf { get { return Mathf.Tan (fieldOfView * Mathf.Deg2Rad / 2f); } }
 		/// <summary>A screen point (pixels, origin bottom left) in camera space at depth z.</summary>

@@ -56,8 +56,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild (string path) { return Find (path); }
-		public bool IsChildOf (Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value.Normalized (); } }
@@ -86,8 +84,6 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 TransformPoint (Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4 (p); }
-		public Vector3 TransformDirection (Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection (Vector3 d) { return Quaternion.Inverse (rotation) * d; }
 		public Vector3 InverseTransformPoint (Vector3 p)
 		{
 			Vector3 local = parentT != null ? parentT.InverseTransformPoint (p) : p;
@@ -95,17 +91,9 @@ namespace UnityEngine
 			return new Vector3 (Div (local.x, localScl.x), Div (local.y, localScl.y), Div (local.z, localScl.z));
 		}
 
-		public void Translate (Vector3 v) { position += rotation * v; }
-		public void Translate (float x, float y, float z) { Translate (new Vector3 (x, y, z)); }
 		public void Rotate (Vector3 euler) { localRotation = localRot * Quaternion.Euler (euler); }
 		public void Rotate (float x, float y, float z) { Rotate (new Vector3 (x, y, z)); }
 		public void Rotate (Vector3 axis, float angle) { localRotation = localRot * Quaternion.AngleAxis (angle, axis); }
-		public void RotateAround (Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis (angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 		public void LookAt (Transform target) { LookAt (target.position, Vector3.up); }
 		public void LookAt (Vector3 worldPosition) { LookAt (worldPosition, Vector3.up); }
 		public void LookAt (Transform target, Vector3 worldUp) { LookAt (target.position, worldUp); }
