@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown }
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-	public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
 
 	public static class Application
 	{
@@ -24,10 +23,8 @@ namespace UnityEngine
 		}
 		public static string streamingAssetsPath = Path.Combine (SourceFolder, "StreamingAssets");
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int loadedLevel { get { return Engine.Levels.IndexOf (loadedLevelName); } }
-		public static bool isPlaying { get { return true; } }
 		public static void LoadLevel (string name) { Engine.RequestLoad (name); }
 		public static void LoadLevel (int index) { Engine.RequestLoad (Engine.LevelName (index)); }
 		public static void OpenURL (string url) { Console.WriteLine ("[Application.OpenURL] " + url); }
@@ -52,7 +49,7 @@ namespace UnityEngine
 		internal static void Reset () { frameCount = 0; time = 0f; }
 	}
 
-	public enum KeyCode { None, Escape, Return, Space, Backspace, Menu }
+	public enum KeyCode { None, Escape }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
