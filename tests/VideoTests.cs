@@ -182,8 +182,8 @@ public class VideoTests
 	const string Db = """{"name": "DBController", "components": [{"type": "ControlDBV2", "dbName": "RAenIDB.sqlite"}]}""";
 	const string Visor = "[" + Db + """, {"name": "Visor", "components": [{"type": "EsceneManager", "dbCtrl": "@DBController"}]}]""";
 	const string Orbita = "[" + Db + """
-		, {"name": "Base"}, {"name": "Centro"}, {"name": "Camara", "components": [{"type": "Camera"}, {"type": "OrbitMouseC", "target": "@Centro", "distance": 10,
-			"xSpeed": 10, "ySpeed": 10, "yMinLimit": -20, "yMaxLimit": 80, "distanceMin": 1, "distanceMax": 100, "selectedCamera": "@Camara", "dbCtrl": "@DBController", "baseModelos": "@Base"}]}]
+		, {"name": "Base"}, {"name": "Centro"}, {"name": "Camara", "components": [{"type": "Camera"}, {"type": "OrbitMouseC", "target": "@Centro", "distance": 30,
+			"xSpeed": 10, "ySpeed": 10, "yMinLimit": -20, "yMaxLimit": 80, "distanceMin": 10, "distanceMax": 100, "selectedCamera": "@Camara", "dbCtrl": "@DBController", "baseModelos": "@Base"}]}]
 		""";
 	const string Casa = """{"name": "Casa", "children": [{"name": "Boton", "components": [{"type": "Open360view", "tipoAccion": "BOTONAZO", "objHabilita": "@Casa/Interior", "objDesabilita": "@Casa/Exterior"}]}, {"name": "Interior", "active": false}, {"name": "Exterior"}]}""";
 
@@ -233,16 +233,10 @@ public class VideoTests
 			}
 	}
 
-	// Two fingers moving apart (positive) or together by that many pixels each, over two frames; the
-	// Player's `touch` sets one finger a frame, so both are set on Input as the host would.
+	// Two fingers moving apart (positive) or together by that many pixels each, over two frames.
 	static void Pellizco (Harness h, float d)
 	{
-		foreach (TouchPhase fase in new[] { TouchPhase.Began, TouchPhase.Moved }) {
-			float m = fase == TouchPhase.Moved ? d : 0;
-			Input.SetTouch (0, fase, 300 - m, 640);
-			Input.SetTouch (1, fase, 500 + m, 640);
-			h.Run ("frames 1");
-		}
+		h.Run ("touch 0 Began 300 640 1 Began 500 640", "touch 0 Moved " + (300 - d) + " 640 1 Moved " + (500 + d) + " 640");
 	}
 
 	[Fact]
@@ -253,6 +247,8 @@ public class VideoTests
 			Camera camara = GameObject.Find ("Camara").GetComponent<Camera> ();
 			Assert.Equal (Vector3.one, GameObject.Find ("Base").transform.localScale);
 			Assert.Equal (0.3f, camara.nearClipPlane);
+			h.Run ("scroll 1");
+			Assert.Equal (25f, GameObject.Find ("Camara").GetComponent<OrbitMouseC> ().distance);
 			Ver (h, "Casa.unity3d", "Orbita");
 			camara = GameObject.Find ("Camara").GetComponent<Camera> ();
 			Assert.Equal (new Vector3 (5.5f, 5.5f, 5.5f), GameObject.Find ("Base").transform.localScale);
@@ -262,10 +258,14 @@ public class VideoTests
 			Assert.Equal (2000f, camara.transform.position.magnitude, 1);
 			h.Run ("touch 0 Moved 420 400");
 			Assert.Equal (340f, camara.transform.eulerAngles.x, 3);
-			camara.fieldOfView = 14;
+			Pellizco (h, 50);
+			Assert.Equal (56f, camara.fieldOfView);
+			Assert.Equal (340f, camara.transform.eulerAngles.x, 3);
+			Assert.Equal (4f, camara.transform.eulerAngles.y, 3);
+			h.Run ("set Camara Camera fieldOfView 14");
 			Pellizco (h, 10);
 			Assert.Equal (12f, camara.fieldOfView);
-			camara.fieldOfView = 98;
+			h.Run ("set Camara Camera fieldOfView 98");
 			Pellizco (h, -10);
 			Assert.Equal (100f, camara.fieldOfView);
 		}
@@ -302,18 +302,15 @@ public class VideoTests
 	[Fact]
 	public void Camera360ControlHangsTheCameraUnderGyroParentsTiltsAndTakesTheYawFromItsScrollbar ()
 	{
-		SystemInfo.supportsGyroscope = true;
-		try {
-			using (Harness h = new Harness ("""[{"name": "Escena", "children": [{"name": "Camara", "components": [{"type": "Camera"}, {"type": "Camera360Control"}]}]}]""")) {
-				h.Run ("frames 1");
-				Transform camara = GameObject.Find ("Escena/GyroCamGrandParent/GyroCamParent/Camara").transform;
-				h.Run ("tilt 0 -1 0", "wait 1", "tilt 0 0 0");
-				Assert.Equal (10f, camara.localEulerAngles.x, 2);
-				h.Run ("tap 735 185");
-				Assert.Equal (90f, camara.parent.eulerAngles.y, 2);
-			}
-		} finally {
-			SystemInfo.supportsGyroscope = false;
+		using (Harness h = new Harness ("[]", ("360view", """[{"name": "Escena", "children": [{"name": "Camara", "components": [{"type": "Camera"}, {"type": "Camera360Control"}]}]}]"""))) {
+			h.Run ("gyro 0 30 0", "load 360view", "frames 1");
+			Transform camara = GameObject.Find ("Escena/GyroCamGrandParent/GyroCamParent/Camara").transform;
+			Assert.Equal (Quaternion.Euler (90, 180, 0), camara.parent.rotation);
+			Assert.Contains ("vscrollbar 180 ", h.Run ("screen"));
+			h.Run ("tilt 0 -1 0", "wait 1", "tilt 0 0 0");
+			Assert.Equal (10f, camara.localEulerAngles.x, 2);
+			h.Run ("down 735 185", "up 735 185");
+			Assert.Equal (90f, camara.parent.eulerAngles.y, 2);
 		}
 	}
 }

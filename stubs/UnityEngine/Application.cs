@@ -73,6 +73,7 @@ namespace UnityEngine
 	{
 		static bool button, down, up;
 		static Vector3 mouse;
+		static float wheel;
 		static HashSet<KeyCode> keys = new HashSet<KeyCode> ();
 		static List<Touch> touchList = new List<Touch> ();
 		static Dictionary<int, Vector2> lastTouch = new Dictionary<int, Vector2> ();
@@ -90,7 +91,7 @@ namespace UnityEngine
 		public static bool GetButtonDown (string name) { return name == "Fire1" && down; }
 		public static bool GetButtonUp (string name) { return name == "Fire1" && up; }
 		public static bool GetKeyDown (KeyCode k) { return keys.Contains (k); }
-		public static float GetAxis (string name) { return 0f; }
+		public static float GetAxis (string name) { return name == "Mouse ScrollWheel" ? wheel : 0f; }
 
 		// ---- set by the Player (screen pixels with the origin at the top left) ----
 		static Vector3 ToUnity (float x, float y) { return new Vector3 (x, Screen.height - y, 0f); }
@@ -98,6 +99,9 @@ namespace UnityEngine
 		public static void MouseUp (float x, float y) { mouse = ToUnity (x, y); button = false; up = true; }
 		public static void MouseMove (float x, float y) { mouse = ToUnity (x, y); }
 		public static void PressKey (KeyCode k) { keys.Add (k); }
+		public static void Scroll (float value) { wheel = value; }
+		/// <summary>From now on the device has a gyroscope with that attitude.</summary>
+		public static void SetGyro (Vector3 euler) { SystemInfo.supportsGyroscope = true; gyroscope.attitude = Quaternion.Euler (euler.x, euler.y, euler.z); }
 		public static void SetTouch (int id, TouchPhase phase, float x, float y)
 		{
 			Vector2 p = ToUnity (x, y);
@@ -109,8 +113,8 @@ namespace UnityEngine
 			touchList.Add (new Touch { fingerId = id, position = p, deltaPosition = delta, deltaTime = Time.deltaTime, phase = phase, tapCount = 1 });
 			touchList.Sort ((a, b) => a.fingerId.CompareTo (b.fingerId));
 		}
-		internal static void EndFrame () { down = false; up = false; keys.Clear (); touchList.Clear (); }
-		internal static void Reset () { EndFrame (); button = false; mouse = Vector3.zero; acceleration = Vector3.zero; lastTouch.Clear (); }
+		internal static void EndFrame () { down = false; up = false; wheel = 0f; keys.Clear (); touchList.Clear (); }
+		internal static void Reset () { EndFrame (); button = false; mouse = Vector3.zero; acceleration = Vector3.zero; lastTouch.Clear (); gyroscope = new Gyroscope (); SystemInfo.supportsGyroscope = false; }
 	}
 
 	/// <summary>PlayerPrefs, kept in a file in persistentDataPath.</summary>
@@ -168,8 +172,8 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get { return Environment.MachineName + "-player"; } }
-		/// <summary>Whether the device has a gyroscope (none unless a test or the Player says so).</summary>
-		public static bool supportsGyroscope { get; set; }
+		/// <summary>Whether the device has a gyroscope (none unless the Player's `gyro` says so).</summary>
+		public static bool supportsGyroscope { get; internal set; }
 	}
 
 	public class TextAsset : Object
