@@ -358,6 +358,8 @@ public class ContetsManager : MonoBehaviour {
 						www.Dispose();
 						www = null;
 					}
+                    if (nAumentado < nDescargables - 1) //Si a un existen Asset por descargar, se prepara el siguiente
+                        AssetObj (nAumentado + 1);
                     if (DEBUG)
                         print("--Existe Archivo en DescargaAsset: " + rutaArchivo);
                 }

@@ -39,6 +39,7 @@ public class ControlAvance : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
+		iniPos = transformacion == transformaciones.ESCALA ? target.localScale : transformacion == transformaciones.POSICION ? target.position : target.localRotation.eulerAngles;
 	}
 	
 	// Update is called once per frame
@@ -55,6 +56,7 @@ public class ControlAvance : MonoBehaviour {
 			if (botonAvanza.collider.Raycast(ray, out hit, 10000))
 			{
 				avanzando = true;
+				slerpTime = Time.time;
 			}
 		} else if (Input.GetButtonUp("Fire1"))
 		{
@@ -107,11 +109,6 @@ public class ControlAvance : MonoBehaviour {
 	
 	void Avanza(){
 		Vector3 actual = transformacion == transformaciones.ESCALA ? target.localScale : transformacion == transformaciones.POSICION ? target.position : target.localRotation.eulerAngles;
-		// The first advance starts the pass from where the target stands, as IniciaAvance would.
-		if (slerpTime == 0) {
-			iniPos = actual;
-			slerpTime = Time.time;
-		}
 		// Same motion as Avanza.cs: a Lerp whose factor grows with the time since the pass began.
 		actual = Vector3.Lerp(actual, endPos, (Time.time - slerpTime) * Time.deltaTime * speed);
 		bool llego = Mathf.Abs(actual.x - endPos.x) < tolerancia && Mathf.Abs(actual.y - endPos.y) < tolerancia && Mathf.Abs(actual.z - endPos.z) < tolerancia;

@@ -190,7 +190,7 @@ public class OpenVideoCon3D : MonoBehaviour {
 			if(transform.parent.Find("Video")==null)
 				CreaVideoGO();
 			else
-			{Destroy(transform.parent.Find("Video").gameObject);// Si existe lo borra
+			{DestroyImmediate(transform.parent.Find("Video").gameObject);// Si existe lo borra
 				CreaVideoGO();
 			}
 			if(!contents.trackLost)

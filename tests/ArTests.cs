@@ -109,22 +109,24 @@ public class ArTests
 	}
 
 	[Fact]
-	public void VideoThenAssetDownloadInChainAndTheVideoEndShowsTheAsset ()
+	public void VideosThenAssetDownloadInChainAndTheLastVideoEndShowsTheAsset ()
 	{
-		using (Harness h = Escenario ()) {
-			h.ServerFile ("files/Clip.mp4", Mp4 (32000));
-			h.ServerFile ("files/Casa.unity3d", Bundle (Casa));
-			Reco (h, "Pagina1", Item ("Video", "Clip.mp4"), Item ("Asset", "Casa.unity3d"));
-			h.Run ("frames 12");
-			Transform video = GameObject.Find ("Pagina1").transform.Find ("Video");
-			Assert.Equal (VideoPlayerHelper.MediaState.PLAYING, video.GetComponent<VideoPlaybackBehaviour> ().VideoPlayer.GetStatus ());
-			Assert.True (Cm.playingVideo);
-			Assert.Equal (1, Version ("Casa.unity3d"));
-			Assert.Null (GameObject.Find ("Pagina1/Casa.unity3d"));
-			h.Run ("wait 1");
-			Assert.NotNull (GameObject.Find ("Pagina1/Casa.unity3d"));
-			Assert.False (video.GetComponent<Renderer> ().enabled);
-		}
+		foreach (string[] videos in new[] { new[] { "Clip.mp4" }, new[] { "Anuncio.mp4", "Promo.mp4" } })
+			using (Harness h = Escenario ()) {
+				foreach (string v in videos) h.ServerFile ("files/" + v, Mp4 (32000));
+				h.ServerFile ("files/Casa.unity3d", Bundle (Casa));
+				Reco (h, "Pagina1", videos.Select (v => Item ("Video", v)).Append (Item ("Asset", "Casa.unity3d")).ToArray ());
+				h.Run ("frames 12");
+				Transform video = GameObject.Find ("Pagina1").transform.Find ("Video");
+				Assert.Equal (VideoPlayerHelper.MediaState.PLAYING, video.GetComponent<VideoPlaybackBehaviour> ().VideoPlayer.GetStatus ());
+				Assert.True (Cm.playingVideo);
+				Assert.Equal (1, Version ("Casa.unity3d"));
+				Assert.Null (GameObject.Find ("Pagina1/Casa.unity3d"));
+				h.Run ("wait " + 1.5 * videos.Length);
+				Transform casa = GameObject.Find ("Pagina1").transform.Find ("Casa.unity3d");
+				Assert.Equal ((new Vector3 (0, 1, 2), new Vector3 (2, 2, 2)), (casa.localPosition, casa.localScale));
+				Assert.False (GameObject.Find ("Pagina1").transform.Find ("Video").GetComponent<Renderer> ().enabled);
+			}
 	}
 
 	[Fact]

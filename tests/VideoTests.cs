@@ -127,6 +127,8 @@ public class VideoTests
 			Assert.Equal (new Vector3 (80, 80, 100.03f), video.localScale);
 			Assert.Equal (Clip (h), video.GetComponent<VideoPlaybackBehaviour> ().m_path);
 			Assert.True (Cm.playingVideo);
+			// a second tap replaces the Video and plays the new one
+			Assert.Contains ("[VideoPlayer] playing Clip.mp4 from 0 s", h.Run (Tap, "frames 3", "wait 0.5"));
 			File.Delete (Clip (h));
 			h.Run (Tap);
 			Assert.Equal (-1, Version ("Clip.mp4"));

@@ -319,8 +319,18 @@ public class WidgetTests
 			Assert.InRange (x, 0.3f, 1.8f);
 			h.Run ("up " + At (0, -1.5), "frames 5");
 			Assert.Equal (x, Pos ("Car").x);
+			// after a pause, a press restarts the timer: one held frame moves a frame's step
+			h.Run ("wait 10", "down " + At (0, -1.5), "frames 1", "up " + At (0, -1.5));
+			Assert.InRange (Pos ("Car").x - x, 0.001f, 0.1f);
 			Assert.Contains ("Termino Avance", h.Run ("down " + At (0, -1.5), "frames 20"));
 			Assert.Equal (new Vector3 (2, 1.5f, 5), Pos ("Car"));
+		}
+		// a LOOP started by IniciaAvance goes back to where the target started
+		using (Harness h = H (Box ("Car", 0, 1.5), Box ("Btn", 0, -1.5),
+			Box ("Ctl", 3, 3, C ("ControlAvance", "'target':'@Car','botonAvanza':'@Btn','transformacion':'POSICION','tipoAvance':'LOOP','endPos':[2,1.5,5],'speed':30")))) {
+			Assert.Contains ("Termino Avance", h.Run ("frames 1", "call Ctl ControlAvance IniciaAvance", "frames 15"));
+			Assert.True (Pos ("Car").x < 1);
+			Assert.Equal ((1.5f, 5f), (Pos ("Car").y, Pos ("Car").z));
 		}
 	}
 
