@@ -52,8 +52,7 @@ public class WidgetTests
 			Box ("B", 0, 1.5, C ("MeshRenderer", "'mainTexture':'B0'"), C ("ChangeMaterialV2", "'texturas':['B1'],'targetName':'Nada','camaraName':''")))) {
 			Assert.Contains ("No se encuentra 'Nada'", h.Run ("frames 1"));
 			Assert.Equal (new[] { "T1", "T2", "T0" }, Enumerable.Range (0, 3).Select (i => { h.Run (Tap (0, 0)); return Tx ("A"); }));
-			h.Run ("call A ChangeMaterial ChangeTexture 1");
-			Assert.Equal ("T1", Tx ("A"));
+			Assert.Contains ("material = M (Instance) (texture T1,", h.Run ("call A ChangeMaterial ChangeTexture 1", "print A MeshRenderer material"));
 			Assert.Contains ("No se pudo cargar la textura con indice: 5", h.Run ("call A ChangeMaterial ChangeTexture 5"));
 			h.Run (Tap (0, 1.5));
 			Assert.Equal ("B0", Tx ("B"));
@@ -496,14 +495,14 @@ public class WidgetTests
 			Box ("T1", -1, -1.5, C ("TextMesh"), C ("TextControl", "'target':'@T1','TextoLocal':['Hola']")),
 			Box ("T2", 1, -1.5, C ("TextMesh"), C ("TextControl", "'target':'@T2','cloudText':true,'url':'http://r.test/texto','names':['pide'],'values':['texto']")),
 			Box ("U1", -1, 1.5, C ("OpenUrlV2", "'url':'http://r.test/nota','cameraName':'Nada'")), Box ("U2", 1, 1.5, C ("OpenSocial", "'url':'http://s.test/pagina'")))) {
-			h.WithServer ();
+			h.WithServer ().ServerFile ("files/texto", "Bienvenida");
 			h.Run (Tap (-1, 0), "wait 0.2");
 			Assert.True (Playing ("Si") && !Playing ("No"));
 			string log = h.Run (Tap (1, 0), Tap (-1, -1.5), Tap (1, -1.5), Tap (-1, 1.5), Tap (1, 1.5), "wait 0.2");
 			Assert.True (Playing ("No"));
 			string[] forms = File.ReadAllLines (Path.Combine (h.ServerDir, "forms.txt"));
 			Assert.Matches ("PhoneID=.*nombre=Ana", forms [0]);
-			Assert.Equal ("Hola OK", Get<TextMesh> ("T1").text + " " + Get<TextMesh> ("T2").text);
+			Assert.Equal ("Hola Bienvenida", Get<TextMesh> ("T1").text + " " + Get<TextMesh> ("T2").text);
 			Assert.Contains ("[Application.OpenURL] http://r.test/nota", log);
 			Assert.Contains ("[Application.OpenURL] http://s.test/pagina", log);
 		}
@@ -529,7 +528,8 @@ public class WidgetTests
 			string log = h.Run ("frames 1");
 			Assert.Contains ("45", log.Split ('\n'));
 			Assert.Single (log.Split ('\n').Where (l => l.StartsWith ("[Camera] Rot projection set")));
-			Assert.True (Get<Camera> ("Rot").projectionMatrix.m11 < 0);
+			// the second row of the flipped projection is negative
+			Assert.Matches (@"\n0\.00000\t-\d", h.Run ("print Rot Camera projectionMatrix"));
 			TrackerManager.Instance.GetTracker<ObjectTracker> ().Stop ();
 			log = h.Run ("frames 1");
 			Assert.Contains ("ObjectTracker started", log);

@@ -206,7 +206,6 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public bool freezeRotation;
 
-		public void AddForce (Vector3 force) { AddForce (force, ForceMode.Force); }
 		public void AddForce (Vector3 force, ForceMode mode)
 		{
 			switch (mode) {

@@ -218,6 +218,14 @@ namespace UnityEngine
 		// row-major m[row, col]
 		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
 		public static Matrix4x4 identity { get { return Scale (Vector3.one); } }
+		/// <summary>The four rows, as Unity prints a matrix.</summary>
+		public override string ToString ()
+		{
+			string s = "";
+			for (int i = 0; i < 4; i++)
+				s += string.Format (System.Globalization.CultureInfo.InvariantCulture, "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}", this [i, 0], this [i, 1], this [i, 2], this [i, 3]) + (i < 3 ? "\n" : "");
+			return s;
+		}
 		public static Matrix4x4 Scale (Vector3 s)
 		{
 			Matrix4x4 m = new Matrix4x4 ();

@@ -1,21 +1,16 @@
-// Stand-in for UnityEngine's materials, shaders, renderers and GL switches: they keep their state
+// Stand-in for UnityEngine's materials, renderers and GL switches: they keep their state
 // (enabled, textures, colour, offsets and scales, float properties, queue) and nothing is drawn.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 
 namespace UnityEngine
 {
-	public class Shader : Object
-	{
-		Shader () { }
-		public static Shader Find (string name) { return new Shader { name = name }; }
-	}
-
 	public class Material : Object
 	{
 		/// <summary>The renderer that made this copy through `renderer.material`; others copy it before they change it.</summary>
 		internal Renderer owner;
-		public Shader shader;
 		public Color color = Color.white;
 		public int renderQueue = 2000;
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture> ();
@@ -27,7 +22,6 @@ namespace UnityEngine
 		public Material (Material source)
 		{
 			name = source.name;
-			shader = source.shader;
 			color = source.color;
 			renderQueue = source.renderQueue;
 			textures = new Dictionary<string, Texture> (source.textures);
@@ -46,6 +40,16 @@ namespace UnityEngine
 		Vector2 GetTextureScale (string name) { Vector2 v; return scales.TryGetValue (name, out v) ? v : Vector2.one; }
 		public void SetFloat (string name, float value) { floats [name] = value; }
 		public float GetFloat (string name) { float v; return floats.TryGetValue (name, out v) ? v : 0f; }
+
+		/// <summary>What the Player's `print` shows: the name, the main texture, colour, offset, scale, queue and float properties.</summary>
+		public string Describe ()
+		{
+			Func<float, string> f = x => x.ToString ("0.###", CultureInfo.InvariantCulture);
+			Texture t = mainTexture;
+			return name + " (texture " + (t != null ? t.name : "none") + ", color " + color + ", offset (" + f (mainTextureOffset.x) + ", " + f (mainTextureOffset.y)
+				+ "), scale (" + f (mainTextureScale.x) + ", " + f (mainTextureScale.y) + "), renderQueue " + renderQueue
+				+ string.Concat (floats.Select (p => ", " + p.Key + " " + f (p.Value))) + ")";
+		}
 	}
 
 	/// <summary>

@@ -108,7 +108,7 @@ public class StandInServer : IDisposable
 		else if (Ends(path, "/redessociales/api_fb.php"))
 			Upload(request, form, response);
 		else if (request.HttpMethod == "POST")
-			RecordForm(request, posted, response);
+			RecordForm(request, posted, path, response);
 		else if (Ends(path, "index.php"))
 			ServeFile(form.Get("archivo"), response);
 		else
@@ -122,10 +122,17 @@ public class StandInServer : IDisposable
 
 	// ---- static files ----
 
-	void ServeFile(string relative, HttpListenerResponse response)
+	// The file under files/ for that path, or null.
+	string FileFor(string relative)
 	{
 		string full = relative == null ? null : Path.GetFullPath(Path.Combine(filesDir, relative.TrimStart('/', '\\')));
-		if (full == null || !full.StartsWith(filesDir + Path.DirectorySeparatorChar) || !File.Exists(full)) {
+		return full == null || !full.StartsWith(filesDir + Path.DirectorySeparatorChar) || !File.Exists(full) ? null : full;
+	}
+
+	void ServeFile(string relative, HttpListenerResponse response)
+	{
+		string full = FileFor(relative);
+		if (full == null) {
 			Send(response, 404, "text/plain; charset=utf-8", "not found: " + relative);
 			return;
 		}
@@ -342,7 +349,8 @@ public class StandInServer : IDisposable
 	}
 
 	// One line: [original host]path?query, a space, then the fields url-encoded (files as name=@file(N bytes)).
-	void RecordForm(HttpListenerRequest request, PostedForm posted, HttpListenerResponse response)
+	// Answered with the file that files/ holds for that path, else "OK".
+	void RecordForm(HttpListenerRequest request, PostedForm posted, string path, HttpListenerResponse response)
 	{
 		List<string> parts = new List<string>();
 		foreach (KeyValuePair<string, string> f in posted.Fields)
@@ -354,7 +362,10 @@ public class StandInServer : IDisposable
 			Directory.CreateDirectory(dataDir);
 			File.AppendAllText(Path.Combine(dataDir, "forms.txt"), line + "\n");
 		}
-		Send(response, 200, "text/plain; charset=utf-8", "OK");
+		if (FileFor(path) != null)
+			ServeFile(path, response);
+		else
+			Send(response, 200, "text/plain; charset=utf-8", "OK");
 	}
 
 	// ---- answers ----
