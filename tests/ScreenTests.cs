@@ -8,37 +8,44 @@ using Xunit;
 
 public class ScreenTests
 {
-	const string Db = "{'name': 'DBController', 'components': [{'type': 'ControlDBV2', 'dbName': 'RAenIDB.sqlite', 'marcador': 'Pagina2'}]}";
+	const string Db = "{'name': 'DBController', 'components': [{'type': 'ControlDBV2', 'dbName': 'RAenIDB.sqlite'}]}";
 	const string Redes = "{'name': 'Redes', 'components': [{'type': 'Social'}]}";
-	const string Target = "{'name': 'Target', 'children': [{'name': 'Video', 'components': [{'type': 'MovieControl'}, {'type': 'VideoPlaybackBehaviour'}]}]}";
+	// Cloud recognition: ContetsManager shows a found page's content on a copy of CloudRecoTarget.
+	const string Nube = "{'name': 'CloudRecognition', 'components': [{'type': 'CloudRecoBehaviour'}, {'type': 'SimpleCloudRecoEventHandler', 'ImageTargetTemplate': '@CloudRecoTarget'}]}, "
+		+ "{'name': 'CloudRecoTarget', 'components': [{'type': 'ImageTargetBehaviour'}, {'type': 'CloudRecoTrackableEventHandler'}]}, "
+		+ "{'name': 'ContetsManager', 'components': [{'type': 'ContetsManager'}, {'type': 'ActionsControler'}]}";
 
 	/// <summary>Scenes are written with ' for ".</summary>
 	static string J (string json) { return json.Replace ('\'', '"'); }
 
-	static string Contents (string nombre, string tipo)
+	/// <summary>The Player's `reco` line: cloud recognition finds the page, whose metadata lists that file at version 1.</summary>
+	static string Reco (Harness h, string pagina, string nombre)
 	{
-		return "{'name': 'ContetsManager', 'components': [{'type': 'ContetsManager', 'imageTg': '@Target', 'objetos': [{'nombreObj': '" + nombre + "'}]}, {'type': 'ActionsControler', 'aumentados': [{'nombreObj': '" + nombre + "', 'tipoAsset': '" + tipo + "'}]}]}";
+		string file = Path.Combine (h.Root, pagina + ".json"), tipo = nombre.EndsWith (".mp4") ? "Video" : "Asset";
+		File.WriteAllText (file, J ("{'Cuenta': 'R', 'Publicacion': 'N', 'Eventos': [{'Tipo': '" + tipo + "', 'Pos': '0;0;0', 'Rot': '0;0;0', 'Sca': '1;1;1', 'version': '1', 'urlbase': 'http://cdn.example/', 'archivos': [{}, {'Android': '" + nombre + "'}]}]}"));
+		return "reco " + pagina + " " + file;
 	}
 
 	/// <summary>Textures named as their fields; the others are missing art, drawn as "(none)".</summary>
 	static string Tex (params string[] names) { return string.Join (", ", names.Select (t => "'" + t + "': '" + t + "'")); }
 
-	static string NewGui (string tipo = "Asset")
+	static string NewGui ()
 	{
 		string tex = Tex ("flashON", "flashOFF", "favoritos", "menu", "videoIcon", "modeloIcon", "agregaFavoritos", "equis");
-		return J ("[" + Db + ", " + Redes + ", " + Target + ", " + Contents (tipo == "Video" ? "Clip.mp4" : "Casa.unity3d", tipo)
+		return J ("[" + Db + ", " + Redes + ", " + Nube
 			+ ", {'name': 'GUI', 'components': [{'type': 'NewGUI', 'redes': '@Redes', 'condiciones': 'text:Condiciones de uso', " + tex + "}]}]");
 	}
 
-	/// <summary>The bundled database with Auto_Rojo.mp4 (a video, favourite, page 1) and Casa.unity3d (a model, page 2, favourite if asked).</summary>
+	/// <summary>The bundled database with Auto_Rojo.mp4 (a video, favourite, page 1) and Casa.unity3d (a model, page 2, favourite if asked), at version 1, Casa's bundle stored.</summary>
 	static void Favoritos (Harness h, bool casaFavorito)
 	{
 		string db = Path.Combine (h.DataDir, "RAenIDB.sqlite");
 		File.Copy (Path.Combine (Application.streamingAssetsPath, "RAenIDB.sqlite"), db);
+		File.WriteAllText (Path.Combine (h.DataDir, "Casa.unity3d"), "UnityFS\n{\"name\": \"Casa\"}");
 		using (SqliteConnection c = new SqliteConnection ("Data Source=" + db + ";Pooling=False")) {
 			c.Open ();
 			SqliteCommand cmd = c.CreateCommand ();
-			cmd.CommandText = "INSERT INTO Overlays (Overlay, ID_Tipo_Overlay) VALUES ('Auto_Rojo.mp4', 2), ('Casa.unity3d', 1);"
+			cmd.CommandText = "INSERT INTO Overlays (Overlay, ID_Tipo_Overlay, Version) VALUES ('Auto_Rojo.mp4', 2, 1), ('Casa.unity3d', 1, 1);"
 				+ "INSERT INTO Marcadores (Marcador) VALUES ('Pagina1'), ('Pagina2');"
 				+ "INSERT INTO Aumentado (ID_Marcador, ID_Overlay, Favorito) VALUES (1, 1, 1), (2, 2, " + (casaFavorito ? 1 : 0) + ");";
 			cmd.ExecuteNonQuery ();
@@ -136,7 +143,7 @@ public class ScreenTests
 	{
 		using (Harness h = new Harness (NewGui ()).WithServer ()) {
 			Favoritos (h, false);
-			Assert.Contains ("[Toast] Guardado en Favoritos", h.Run ("frames 2", "call GUI NewGUI SetVisualizando", "tap 100 1230"));
+			Assert.Contains ("[Toast] Guardado en Favoritos", h.Run ("frames 2", Reco (h, "Pagina2", "Casa.unity3d"), "frames 1", "tap 100 1230"));
 			Assert.Contains ("button \"Casa\"", h.Run ("call GUI NewGUI SetEscaneando", "tap 80 1230", "wait 1.2", "screen"));
 			h.Run ("tap 590 1230", "wait 1.3", "call GUI NewGUI SetVisualizando");
 
@@ -170,13 +177,12 @@ public class ScreenTests
 	[Fact]
 	public void NewGuiTrackedVideoGoesFullScreenByButtonOrDoubleTap ()
 	{
-		using (Harness h = new Harness (NewGui ("Video"))) {
+		using (Harness h = new Harness (NewGui ()).WithServer ()) {
 			Favoritos (h, false);
 			byte[] clip = new byte[320000];
 			System.Text.Encoding.ASCII.GetBytes ("ftyp").CopyTo (clip, 4);
-			File.WriteAllBytes (Path.Combine (h.DataDir, "Clip.mp4"), clip);
-			string output = h.Run ("frames 2", "call Target/Video VideoPlaybackBehaviour Inicia2 " + Path.Combine (h.DataDir, "Clip.mp4"), "wait 0.5",
-				"call GUI NewGUI SetVisualizando", "tap 600 190", "frames 1", "screen");
+			h.ServerFile ("files/Clip.mp4", clip);
+			string output = h.Run ("frames 2", Reco (h, "Pagina1", "Clip.mp4"), "wait 1", "tap 600 190", "frames 1", "screen");
 			Assert.Contains ("--Video en pantalla Completa", output);
 			Assert.Contains ("[VideoPlayer] playing Clip.mp4 from 0 s, full screen", output);
 			Assert.Contains ("texture flashOFF", output);
@@ -190,7 +196,7 @@ public class ScreenTests
 
 	static string UiScene ()
 	{
-		return J ("[" + Db + ", " + Redes + ", " + Target + ", " + Contents ("Casa.unity3d", "Asset")
+		return J ("[" + Db + ", " + Redes + ", " + Nube
 			+ ", {'name': 'UI', 'components': [{'type': 'Canvas'}, {'type': 'UIControl', 'loading': '@UI/Loading', 'scroll': '@UI/Scroll', 'logoBase': '@UI/Logo', 'logoIng': 'logoIng', 'redes': '@Redes', 'favPref': '@FavBoton', 'videoSprite': 'videoSprite'}], 'children': ["
 			+ "{'name': 'Loading', 'active': false, 'children': [{'name': 'Base', 'children': [{'name': 'Porcentaje', 'components': [{'type': 'Text'}]}]}, {'name': 'Completo', 'components': [{'type': 'Image', 'fillAmount': 0}]}]}, "
 			+ "{'name': 'Scroll'}, {'name': 'Logo', 'components': [{'type': 'Image', 'sprite': 'logoEsp'}]}]}, "
@@ -205,7 +211,7 @@ public class ScreenTests
 		using (Harness h = new Harness (UiScene ())) {
 			Favoritos (h, false);
 			h.Load ();
-			Assert.Contains ("sprite = logoIng", h.Run ("frames 2", "print UI/Logo Image sprite"));
+			Assert.Contains ("sprite = logoIng", h.Run ("frames 2", Reco (h, "Pagina2", "Casa.unity3d"), "frames 1", "print UI/Logo Image sprite"));
 			Assert.Equal (1, Scroll ().childCount);
 			Assert.Contains ("text = Auto Rojo", h.Run ("print UI/Scroll/FavBoton(Clone)/Text Text text"));
 			Assert.Contains ("sprite = videoSprite", h.Run ("print UI/Scroll/FavBoton(Clone)/3D Image sprite"));
@@ -243,7 +249,7 @@ public class ScreenTests
 			Assert.Contains ("[Application.OpenURL] http://ar-app.example", output);
 			foreach (var a in new[] { ("Tutorial", "IntroTutoIng"), ("Top5", "EscenaTop"), ("Publicaciones", "EscenaPublicaciones"), ("Stickers", "StickersRA"), ("FullScreen", "ModeloView") }) {
 				h.Run ("load Test");
-				h.Run ("frames 1", "call UI UIControl " + a.Item1, "frames 1");
+				h.Run ("frames 1", Reco (h, "Pagina2", "Casa.unity3d"), "call UI UIControl " + a.Item1, "frames 1");
 				Assert.Equal (a.Item2, Application.loadedLevelName);
 			}
 			Assert.Equal ("Casa.unity3d", PlayerPrefs.GetString ("Aumendato"));
@@ -286,7 +292,7 @@ public class ScreenTests
 	static string GuiControlScene ()
 	{
 		string tex = Tex ("cambiaQR", "cambiaRA");
-		return J ("[" + Db + ", " + Redes + ", " + Target + ", " + Contents ("Casa.unity3d", "Asset") + ", {'name': 'Preview', 'components': [{'type': 'MeshRenderer'}]}"
+		return J ("[" + Db + ", " + Redes + ", " + Nube + ", {'name': 'Preview', 'components': [{'type': 'MeshRenderer'}]}"
 			+ ", {'name': 'GUI', 'components': [{'type': 'GuiControl', 'redes': '@Redes', 'preview': '@Preview', " + tex + "}]}]");
 	}
 
