@@ -59,7 +59,6 @@ namespace UnityEngine
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public class Gyroscope
@@ -110,7 +109,7 @@ namespace UnityEngine
 			lastTouch [id] = p;
 			if (phase == TouchPhase.Ended || phase == TouchPhase.Canceled) lastTouch.Remove (id);
 			touchList.RemoveAll (t => t.fingerId == id);
-			touchList.Add (new Touch { fingerId = id, position = p, deltaPosition = delta, deltaTime = Time.deltaTime, phase = phase, tapCount = 1 });
+			touchList.Add (new Touch { fingerId = id, position = p, deltaPosition = delta, deltaTime = Time.deltaTime, phase = phase });
 			touchList.Sort ((a, b) => a.fingerId.CompareTo (b.fingerId));
 		}
 		internal static void EndFrame () { down = false; up = false; wheel = 0f; keys.Clear (); touchList.Clear (); }
