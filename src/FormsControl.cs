@@ -60,6 +60,7 @@ public class FormsControl : MonoBehaviour {
 	IEnumerator ArmaForma()
 	{	
 		bajando = true;	
+		forma = new WWWForm ();
 		if(addID) 
 		{
 			// Adds the device's unique identifier as the PhoneID field when addID is set.

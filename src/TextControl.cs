@@ -51,12 +51,12 @@ public class TextControl : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The form is created once in Start and fields are added on every send, so repeated sends post
-	/// the same keys again.
+	/// Each send builds a new form, so every request posts the names and values once.
 	/// </summary>
 	IEnumerator ArmaForma(){
 		// bajando blocks a second request until this one returns.
 		bajando = true;
+		forma = new WWWForm();
 		if(addID)
 			forma.AddField( "PhoneID", SystemInfo.deviceUniqueIdentifier);
 		

@@ -505,6 +505,8 @@ public class WidgetTests
 			Assert.Equal ("Hola Bienvenida", Get<TextMesh> ("T1").text + " " + Get<TextMesh> ("T2").text);
 			Assert.Contains ("[Application.OpenURL] http://r.test/nota", log);
 			Assert.Contains ("[Application.OpenURL] http://s.test/pagina", log);
+			h.Run ("call F1 FormsControl SendForm", "wait 0.2");
+			Assert.Matches ("form PhoneID=[^&]*&nombre=Ana$", File.ReadAllLines (Path.Combine (h.ServerDir, "forms.txt")).Last ());
 		}
 	}
 
