@@ -99,7 +99,12 @@ public class GloboController : MonoBehaviour {
 		if(ancho > 0)
         {
 			// The text was moved out of Images first so that this width scale does not stretch it.
-			imagenes.localScale = new Vector3(ancho,1,1);
+			// Images itself starts at zero scale below, so the width goes on each of its parts.
+			foreach(Transform parte in imagenes)
+			{
+				parte.localScale = Vector3.Scale(parte.localScale, new Vector3(ancho,1,1));
+				parte.localPosition = Vector3.Scale(parte.localPosition, new Vector3(ancho,1,1));
+			}
 		}
 		//Cambios de texto
 		if(texto!=null)

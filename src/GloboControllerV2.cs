@@ -88,7 +88,7 @@ public class GloboControllerV2 : MonoBehaviour {
 		textTrans.position = new Vector3(
 			textTrans.position.x, 
 			textTrans.position.y, 
-			imagenes.Find ("GloboSup").TransformPoint(imagenes.Find("GloboSup").localPosition).z
+			imagenes.Find ("GloboSup").position.z
 		);
 
 		

@@ -248,6 +248,7 @@ public class WidgetTests
 			Assert.Equal (Vector3.zero, GameObject.Find ("Globo/Images").transform.localScale);
 			Assert.Equal (new Color (1, 0, 0), Mat ("Globo/Images/GloboCentral").color);
 			Assert.Equal (-1f, GameObject.Find ("Globo/Images/GloboInf").transform.localPosition.z, 3);
+			Assert.Equal (new Vector3 (2, 1, 2.15f), GameObject.Find ("Globo/Images/GloboCentral").transform.localScale);
 			Assert.Equal (180f, GameObject.Find ("Globo").transform.eulerAngles.y, 2);
 			Assert.Contains ("Images plays ShowGlobo", h.Run (Tap (0, -1.5)));
 			h.Run ("call Globo/Images AccionesAnim MuestraOcultaTexto 1");
@@ -271,6 +272,7 @@ public class WidgetTests
 			Assert.True (Get<GloboControllerV2> ("G1").globoAbierto);
 			Transform g1 = GameObject.Find ("G1").transform;
 			Assert.True (Vector3.Distance (g1.forward, -g1.position.normalized) < 0.01f);
+			Assert.Equal (2f, GameObject.Find ("G1/Texto").transform.localPosition.z, 3);
 			Assert.Contains ("Images plays HideGlobo", h.Run (Tap (1, -1.5), "call G2/PortaImagenes/Images AccionesAnimV2 MuestraOcultaTexto 1"));
 			Assert.True (!Get<GloboControllerV2> ("G1").globoAbierto && Get<GloboControllerV2> ("G2").globoAbierto && Get<Renderer> ("G2/Texto").enabled);
 		}
