@@ -18,17 +18,24 @@ public class Test : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads one image and applies it as this object's main texture after the request finishes.
+    /// Loads one image and applies it as this object's main texture when the request succeeds.
     /// </summary>
     public IEnumerator LoadBundle()
     {
-        www = new WWW("203.0.113.20/index.php?archivo=12345.index.jpg");
+        www = new WWW("http://203.0.113.20/index.php?archivo=12345.index.jpg");
         // Yielding the WWW suspends the coroutine until the download completes.
         yield return www;
 
         print("Is Done: " + www.isDone);
 
-        // Needs a Renderer on this GameObject.
-        GetComponent<Renderer>().material.mainTexture = www.texture;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            print("Error: " + www.error);
+        }
+        else
+        {
+            // Needs a Renderer on this GameObject.
+            GetComponent<Renderer>().material.mainTexture = www.texture;
+        }
     }
 }
