@@ -55,12 +55,12 @@ public class ChangeShaderV2 : MonoBehaviour {
 			targetReady = true;
 		} else {
 			targetReady = false;
-			Debug.Log("No se encuentra '" + target + "' en ChangeMaterial/Init  ");
+			Debug.Log("No se encuentra '" + targetName + "' en ChangeMaterial/Init  ");
 		}
 
-		// This runs even when the target was not found, so target must already be set in the
-		// inspector or this line throws.
-		if (target.renderer.material != null){ 
+		// This runs even when the target was not found, so a target set in the inspector is still
+		// used; with none, materiales stays as it is.
+		if (target != null && target.renderer.material != null){ 
 			materiales = AddShaderAtBegining (materiales, target.renderer.material);
 		}
 	}

@@ -41,12 +41,12 @@ public class ChangeShaderV3 : MonoBehaviour {
 			targetReady = true;
 		} else {
 			targetReady = false;
-			Debug.Log("No se encuentra '" + target + "' en ChangeMaterial/Init  ");
+			Debug.Log("No se encuentra '" + targetName + "' en ChangeMaterial/Init  ");
 		}
 
-		// This runs even when the target was not found, so the inspector value of target must be
-		// valid.
-		if (target.renderer.material != null){ 
+		// This runs even when the target was not found, so the inspector value of target is still
+		// used; with none, materiales stays as it is.
+		if (target != null && target.renderer.material != null){ 
 			materiales = AddShaderAtBegining (materiales, target.renderer.material);
 		}
 	}
