@@ -10,12 +10,15 @@ public class CollisionControl : MonoBehaviour {
 	public bool RestartOnTrackLost;
 	private bool presionado;
 	/// <summary>
-	/// contentsM is never assigned here, so the track-lost restart in Update never fires.
+	/// Found by name in Start. Without it, the track-lost restart in Update never fires.
 	/// </summary>
 	private ContetsManager contentsM;
 
 	
 	void Start () {
+		if (GameObject.Find ("ContetsManager") != null) {
+			contentsM = GameObject.Find ("ContetsManager").GetComponent<ContetsManager>();
+		}
 		if (laCuenta != null) {
 			laCuenta.Inicializa();
 		} else {
@@ -28,7 +31,7 @@ public class CollisionControl : MonoBehaviour {
 	void Update () {
 		// While trackLost stays true this resets the count on every frame.
 		if ((contentsM!=null) && contentsM.trackLost && RestartOnTrackLost){
-			laCuenta.Inicializa();
+			if (laCuenta != null) laCuenta.Inicializa();
 			IniContador ();
 		}
 	

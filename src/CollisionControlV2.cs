@@ -10,11 +10,14 @@ public class CollisionControlV2 : MonoBehaviour {
 	public bool RestartOnTrackLost;
 	private bool presionado;
 	/// <summary>
-	/// Never assigned, so RestartOnTrackLost has no effect.
+	/// Found by name in Start. Without it, RestartOnTrackLost has no effect.
 	/// </summary>
 	private ContetsManager contentsM;
 	
 	void Start () {
+		if (GameObject.Find ("ContetsManager") != null) {
+			contentsM = GameObject.Find ("ContetsManager").GetComponent<ContetsManager>();
+		}
 		if (laCuenta != null) {
 			laCuenta.Inicializa();
 		} else {
@@ -26,7 +29,7 @@ public class CollisionControlV2 : MonoBehaviour {
 	void Update () {
 		// Resets the count every frame while tracking is lost.
 		if ((contentsM!=null) && contentsM.trackLost && RestartOnTrackLost){
-			laCuenta.Inicializa();
+			if (laCuenta != null) laCuenta.Inicializa();
 			IniContador ();
 		}
 	}

@@ -32,7 +32,7 @@ public class Contador : MonoBehaviour {
 		// Runs every frame while tracking is lost, so the count stays at iniValue until tracking
 		// returns.
 		if ((contentsM!=null) && contentsM.trackLost && RestartOnTrackLost){
-			laCuenta.Inicializa();
+			if (laCuenta != null) laCuenta.Inicializa();
 			IniContador ();
 		}
 		

@@ -30,7 +30,7 @@ public class ContadorV2 : MonoBehaviour {
 	void Update () {
 		// Resets on every frame of lost tracking while enabled.
 		if ((contentsM!=null) && contentsM.trackLost && RestartOnTrackLost){
-			laCuenta.Inicializa();
+			if (laCuenta != null) laCuenta.Inicializa();
 			IniContador ();
 		}
 		
