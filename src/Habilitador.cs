@@ -69,6 +69,8 @@ public class Habilitador : MonoBehaviour
 					Activar(true);	
 				}else if(modoActivacion==Activacion.DESACTIVA){
 					Activar(false);
+				}else if(modoActivacion==Activacion.INTERCAMBIA){
+					foreach(GameObject obj in targets){obj.SetActive(!obj.activeSelf);}
 				}
 			}
 		}
