@@ -88,8 +88,9 @@ public class OffsetCtrl : MonoBehaviour {
 			yOffset = (Time.time - iniTime) * scrollSpeed;
 		} 
 		
-		// ONCE checks only the U offset, then pins both offsets at vueltasOnce and stops.
-		if (xOffset >= vueltasOnce && tipoOffset == TiposOffsets.ONCE) 
+		// ONCE checks the U offset, or the V offset when only V scrolls, then pins both offsets at
+		// vueltasOnce and stops.
+		if ((ejeU ? xOffset : yOffset) >= vueltasOnce && tipoOffset == TiposOffsets.ONCE) 
 		{
 			xOffset=vueltasOnce;
 			yOffset=vueltasOnce;

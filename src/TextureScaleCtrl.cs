@@ -70,11 +70,13 @@ public class TextureScaleCtrl : MonoBehaviour {
 		if(ejeV)
 			yOffset = (Time.time - iniTime) *scrollSpeed;
 
-		// ONCE stops once U reaches vueltasOnce, e.g. speed 0.5 and 1 turn stops after 2s; only
-		// xOffset is checked, so V-only ONCE never stops.
-		if(xOffset >= vueltasOnce && tipoOffset == TiposOffsets.ONCE){
-			xOffset = vueltasOnce;
-			yOffset = vueltasOnce;
+		// ONCE stops once U (or V, when only V is on) reaches vueltasOnce, e.g. speed 0.5 and 1 turn
+		// stops after 2s.
+		if((ejeU ? xOffset : yOffset) >= vueltasOnce && tipoOffset == TiposOffsets.ONCE){
+			if(ejeU)
+				xOffset = vueltasOnce;
+			if(ejeV)
+				yOffset = vueltasOnce;
 			inicia = false;
 		}
 		// With only one axis on, the other scale stays 0.

@@ -376,9 +376,11 @@ public class WidgetTests
 		using (Harness h = H (Box ("Pista", 3, 3, C ("AvanzaPista")),
 			Box ("Once", -1, 0, C ("OffsetCtrl", "'ejeU':true,'tipoOffset':'ONCE','vueltasOnce':0.25")),
 			Box ("Stop", 1, 0, C ("OffsetCtrl", "'ejeV':true,'scrollSpeed':1,'tipoOffset':'LOOPSTOP'")),
+			Box ("OnceV", -3, 3, C ("OffsetCtrl", "'ejeV':true,'auto':true,'tipoOffset':'ONCE','vueltasOnce':0.25")),
 			Box ("Escala", 0, -1.5, C ("TextureScaleCtrl", "'ejeU':true,'ejeV':true,'auto':true,'scrollSpeed':1")))) {
 			h.Run (Tap (-1, 0), Tap (1, 0), "wait 1");
 			Assert.Equal (new Vector2 (0.25f, 0.25f), Mat ("Once").mainTextureOffset);
+			Assert.Equal (new Vector2 (0.25f, 0.25f), Mat ("OnceV").mainTextureOffset);
 			Assert.InRange (Mat ("Pista").mainTextureOffset.y, -2.3f, -2.1f);
 			Assert.InRange (Mat ("Escala").mainTextureScale.x, 1f, 1.2f);
 			h.Run (Tap (1, 0));
