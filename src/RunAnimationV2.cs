@@ -119,10 +119,10 @@ public class RunAnimationV2 : MonoBehaviour
     {
         for (int i = 0; i < target.Length; i++)
         {
-            // The first call sets speed to 0; the next restores animSpeed, which is -1 by default
-            // and would play backwards.
+            // The first call sets speed to 0; the next restores animSpeed, or 1 when animSpeed is
+            // negative (the default -1).
             if (target[i].animation[animName[i]].speed == 0.0f)
-                target[i].animation[animName[i]].speed = animSpeed;
+                target[i].animation[animName[i]].speed = animSpeed >= 0 ? animSpeed : 1f;
             else
                 target[i].animation[animName[i]].speed = 0.0f;
         }

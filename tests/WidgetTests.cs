@@ -105,8 +105,10 @@ public class WidgetTests
 			float t = St ("R1").time;
 			h.Run ("frames 5");
 			Assert.Equal (t, St ("R1").time);
-			h.Run ("call R1 RunAnimation PauseAnim");
-			Assert.Equal (-1f, St ("R1").speed);
+			// resuming with the default animSpeed of -1 plays forwards
+			h.Run ("call R1 RunAnimation PauseAnim", "call R2 RunAnimationV2 PauseAnim", "call R2 RunAnimationV2 PauseAnim");
+			Assert.Equal (1f, St ("R1").speed);
+			Assert.Equal (1f, St ("R2").speed);
 		}
 	}
 
