@@ -28,7 +28,7 @@ public class RunAnimationV4 : MonoBehaviour {
 		// When botonazo is false there is no tap handling and RunAnim is called every frame the
 		// button is not pressed.
 		if(Input.GetButtonDown("Fire1") && botonazo ){
-			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+			Ray ray = (Camera.main != null ? Camera.main : FindObjectOfType<Camera>()).ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit = new RaycastHit();
 			
 			if(transform.collider.Raycast(ray, out hit, 10000)){
@@ -86,8 +86,8 @@ public class RunAnimationV4 : MonoBehaviour {
 			targetReady = true;
 
 			for (int i = 0; i< target.Length; i++){
-				// A missing target keeps targetReady false, so taps do nothing, but the later
-				// loops still index it.
+				// A missing target keeps targetReady false, so taps do nothing, but the loops of
+				// Update still index it.
 				if(target[i] == null){
 					targetReady = false;
 					Debug.Log("No se encuentra el target '"+i+"' en initAccion ");
@@ -111,6 +111,7 @@ public class RunAnimationV4 : MonoBehaviour {
 		// may be shorter than target.
 		if(animSpeed.Length > 0){
 			for (int i = 0; i< animSpeed.Length; i++){
+				if(target[i] != null)
 					target[i].animation[animName[i]].speed = animSpeed[i];
 
 
@@ -119,7 +120,8 @@ public class RunAnimationV4 : MonoBehaviour {
 
 		if(iniTime.Length > 0){
 			for (int i = 0; i < iniTime.Length; i++){
-				target[i].animation[animName[i]].time = iniTime[i];
+				if(target[i] != null)
+					target[i].animation[animName[i]].time = iniTime[i];
 			}
 		}
 

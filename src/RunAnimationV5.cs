@@ -34,7 +34,7 @@ public class RunAnimationV5 : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(Input.GetButtonDown("Fire1") && botonazo ){
-			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+			Ray ray = (Camera.main != null ? Camera.main : FindObjectOfType<Camera>()).ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit = new RaycastHit();
 			
 			if(transform.collider.Raycast(ray, out hit, 10000)){
@@ -123,7 +123,8 @@ public class RunAnimationV5 : MonoBehaviour {
 		// Speed and start time are applied by index up to each array's own length.
 		if(animSpeed.Length > 0){
 			for (int i = 0; i< animSpeed.Length; i++){
-				target[i].animation[animName[i]].speed = animSpeed[i];
+				if(target[i] != null)
+					target[i].animation[animName[i]].speed = animSpeed[i];
 				
 				
 			}
@@ -131,7 +132,8 @@ public class RunAnimationV5 : MonoBehaviour {
 		
 		if(iniTime.Length > 0){
 			for (int i = 0; i < iniTime.Length; i++){
-				target[i].animation[animName[i]].time = iniTime[i];
+				if(target[i] != null)
+					target[i].animation[animName[i]].time = iniTime[i];
 			}
 		}
 		

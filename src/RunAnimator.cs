@@ -30,7 +30,7 @@ public class RunAnimator : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(Input.GetButtonDown("Fire1") && botonazo ){
-			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+			Ray ray = (Camera.main != null ? Camera.main : FindObjectOfType<Camera>()).ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit = new RaycastHit();
 			
 			if(transform.collider.Raycast(ray, out hit, 10000)){
@@ -38,9 +38,9 @@ public class RunAnimator : MonoBehaviour {
 				
 				if(targetReady){
 					for (int i = 0; i< target.Length; i++){
-						// Only target[0]'s Animator decides whether each index runs, so a paused
-						// or unset first target makes every index run again.
-						if(!target[0].GetComponent<Animator>().GetBool(paramName[i]) || target[0].GetComponent<Animator>().speed == 0f)
+						// Each target's own Animator decides whether its index runs, so a paused
+						// or unset target runs again.
+						if(!target[i].GetComponent<Animator>().GetBool(paramName[i]) || target[i].GetComponent<Animator>().speed == 0f)
 							RunAnim(i);
 						else{
 							// PAUSA freezes the Animator by zeroing speed; the next tap resumes it
@@ -97,7 +97,7 @@ public class RunAnimator : MonoBehaviour {
 	/// </summary>
 	public void RunAnim(int indice = -1){
 		for (int i = 0; i< target.Length; i++){
-			if(animSpeed.Length > 0)
+			if(animSpeed.Length > i)
 				target[i].GetComponent<Animator>().speed = animSpeed[i];
 			else
 				target[i].GetComponent<Animator>().speed = 1f;

@@ -137,6 +137,10 @@ public class WidgetTests
 			h.Run ("wait 1", Tap (1, 0));
 			Assert.False (Playing ("A") || Playing ("B"));
 			Assert.Equal (0.2f, St ("A").time);
+			// a camera not tagged as the main one still takes taps
+			GameObject.Find ("ARCamera").tag = "Untagged";
+			h.Run (Tap (-1, 0));
+			Assert.True (Playing ("A"));
 		}
 	}
 
@@ -176,6 +180,11 @@ public class WidgetTests
 			Assert.Equal (0f, s.speed);
 			Assert.Contains ("[IntParam, 3], [FloatParam, 0.5], [Peso, 2]", h.Run ("call P RunAnimator SetIntParam 3", "call P RunAnimator SetFloatParam 0.5",
 				"call P RunAnimator SetOptionalParam Peso", "call P RunAnimator SetFloatOptionalParam 2", "print P Animator parameters"));
+		}
+		// each target is judged by its own Animator
+		using (Harness h = H (Box ("P", 0, 0, C ("Animator"), C ("RunAnimator", "'target':['@P','@Q'],'paramName':['Abrir','Abrir']")), Box ("Q", 3, 3, C ("Animator")))) {
+			h.Run (Tap (0, 0));
+			Assert.True (Get<Animator> ("Q").GetBool ("Abrir") && Get<Animator> ("Q").speed == 1f);
 		}
 	}
 
