@@ -67,16 +67,16 @@ public class SoundControlV2: MonoBehaviour {
 					edoPlay = 2;
 				}
 
-			// A stop from tracking loss happens only in timed mode; ready is set back to true only
-			// when there is no ContetsManager.
+			// A stop from tracking loss happens only in timed mode; ready is set back to true when
+			// the track returns.
 			if(contentsM != null){
 				if(contentsM.trackLost){
 					StopAudio();
 					ready = false;
 				}
+				else
+					ready = true;
 			}
-			else
-				ready = true;
 		}
 	}
 	

@@ -224,7 +224,8 @@ public class WidgetTests
 		using (Harness h = H (Box ("On", -1, 0, C ("AudioSource"), C ("SoundControlV2", "'eventoBoton':true,'sonar':true")),
 			Box ("Off", 1, 0, C ("AudioSource"), C ("SoundControlV2", "'eventoBoton':true")),
 			Box ("V3a", -1, -1.5, C ("AudioSource"), C ("SoundControlV3", "'target':'@V3a','eventoBoton':true,'sonar':true,'otrosAudios':['@V3b']")),
-			Box ("V3b", 1, -1.5, C ("AudioSource"), C ("SoundControlV3", "'target':'@V3b','iniTime':0.5")))) {
+			Box ("V3b", 1, -1.5, C ("AudioSource"), C ("SoundControlV3", "'target':'@V3b','iniTime':0.5")),
+			Box ("T", 3, 3, C ("AudioSource"), C ("SoundControlV2", "'iniTime':1")))) {
 			h.Run (Tap (-1, 0), "call Off SoundControlV2 PlayAudio", Tap (1, 0), "wait 0.5");
 			Assert.Equal (new[] { true, false, true }, new[] { "On", "Off", "V3b" }.Select (Sounds));
 			h.Run (Tap (-1, -1.5));
@@ -235,6 +236,8 @@ public class WidgetTests
 			Assert.False (Sounds ("V3b"));
 			h.Run ("wait 0.2");
 			Assert.True (Sounds ("V3b"));
+			// the timed V2 lost its track while waiting, and plays once it is back
+			Assert.True (Sounds ("T"));
 		}
 	}
 
