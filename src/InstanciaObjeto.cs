@@ -8,7 +8,7 @@ public class InstanciaObjeto : MonoBehaviour
 	
 	private Vector3 pos = Vector3.zero;
 	private Vector3 rot = Vector3.zero;
-	private Vector3 sca = Vector3.zero;
+	private Vector3 sca = Vector3.one;
 
 	// Use this for initialization
 	void Start ()

@@ -470,13 +470,16 @@ public class WidgetTests
 	public void SpawningAndExplosion ()
 	{
 		using (Harness h = H (Box ("Modelo", 3, 3), Box ("Chispa", -3, 3), Box ("Btn", 0, -1.5, C ("InstanciaObjetoV2", "'objeto':'@Modelo','botonazo':true,'SoloUno':true,'pos':[0,2,5],'sca':[2,2,2]")),
-			Box ("Casco", 0, 1.5, C ("AudioSource"), C ("ColisionCascos", "'explo':'@Chispa','choque':'@Casco'")))) {
+			Box ("Casco", 0, 1.5, C ("AudioSource"), C ("ColisionCascos", "'explo':'@Chispa','choque':'@Casco'")),
+			Box ("Hoja", -3, -3), Box ("Ins", 3, -3, C ("InstanciaObjeto", "'objeto':'@Hoja'")))) {
 			h.Run (Tap (0, -1.5), Tap (0, -1.5));
 			GameObject clone = Engine.AllObjects ().Single (g => g.name == "Modelo(Clone)");
 			Assert.Equal (new Vector3 (0, 2, 5), clone.transform.position);
 			Assert.Equal (new Vector3 (2, 2, 2), clone.transform.localScale);
 			Assert.Contains ("[AudioSource] Casco plays", h.Run ("call Casco ColisionCascos Explota"));
 			Assert.Equal (new Vector3 (0, 0.01f, 0), GameObject.Find ("Casco/Chispa(Clone)").transform.localPosition);
+			h.Run ("call Ins InstanciaObjeto Instanciar");
+			Assert.Equal (Vector3.one, GameObject.Find ("Hoja(Clone)").transform.localScale);
 		}
 	}
 
