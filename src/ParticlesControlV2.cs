@@ -84,14 +84,14 @@ public class ParticlesControlV2 : MonoBehaviour
         }
 
         //Disparo automatico al cargarse el objeto
-        if (iniTime >= 0 && !botonazo && Time.time - tiempo >= iniTime)
+        if (iniTime >= 0 && !botonazo && !playing && Time.time - tiempo >= iniTime && (duracion <= 0 || Time.time - tiempo < iniTime + duracion))
         {
             Debug.Log("Disparo Automatico de particulas");
             DisparaParticulas();
         }
 
         // Si el tiempo transcurrido mayor a la duracion fija y el tiempo es mayor a 0
-        if (iniTime >= 0 && !botonazo && duracion > 0 && Time.time - tiempo >= iniTime + duracion)
+        if (iniTime >= 0 && !botonazo && duracion > 0 && playing && Time.time - tiempo >= iniTime + duracion)
         {
             Debug.Log("Fin automatico de particulas ");
             TerminaParticulas();

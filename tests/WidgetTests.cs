@@ -491,17 +491,20 @@ public class WidgetTests
 			Box ("E2", 1, 0, C ("ParticleEmitter", "'emit':false"), C ("ParticlesControl", "'particleSys':['@E2'],'iniTime':0.5,'duracion':0.5")),
 			Box ("S1", -1.2, -1.5, C ("ParticleSystem", "'playOnAwake':false"), C ("ParticlesControlV2", string.Format (v2, "S1", "SWICHEA"))),
 			Box ("S2", 0, -1.5, C ("ParticleSystem"), C ("ParticlesControlV2", string.Format (v2, "S2", "DETIENE"))),
-			Box ("S3", 1.2, -1.5, C ("ParticleSystem", "'playOnAwake':false"), C ("ParticlesControlV2", string.Format (v2, "S3", "DISPARA") + ",'duracion':0.5")))) {
+			Box ("S3", 1.2, -1.5, C ("ParticleSystem", "'playOnAwake':false"), C ("ParticlesControlV2", string.Format (v2, "S3", "DISPARA") + ",'duracion':0.5")),
+			Box ("S4", 3, 3, C ("ParticleSystem", "'playOnAwake':false"), C ("ParticlesControlV2", "'particleSys':['@S4'],'iniTime':0.2,'duracion':0.3")))) {
 			Func<string, bool> emits = p => Get<ParticleEmitter> (p).emit, plays = p => Get<ParticleSystem> (p).isPlaying;
 			h.Run (Tap (-1, 0), "wait 0.2");
 			Assert.True (emits ("E1") && !emits ("E2"));
-			h.Run ("wait 0.4");
+			// the automatic S4 plays from 0.2 s to 0.5 s, then stays stopped
+			Assert.Contains ("S4 stops", h.Run ("wait 0.4"));
 			Assert.True (emits ("E2"));
 			h.Run ("wait 0.6", Tap (-1.2, -1.5), Tap (0, -1.5), Tap (1.2, -1.5));
 			Assert.False (emits ("E1") || emits ("E2"));
 			Assert.Equal (new[] { true, false, true }, new[] { "S1", "S2", "S3" }.Select (plays));
 			h.Run (Tap (-1.2, -1.5), "wait 0.5");
 			Assert.False (plays ("S1") || plays ("S3"));
+			Assert.DoesNotContain ("S4", h.Run ("frames 2"));
 		}
 	}
 
