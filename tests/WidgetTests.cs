@@ -105,8 +105,10 @@ public class WidgetTests
 			float t = St ("R1").time;
 			h.Run ("frames 5");
 			Assert.Equal (t, St ("R1").time);
-			h.Run ("call R1 RunAnimation PauseAnim");
-			Assert.Equal (-1f, St ("R1").speed);
+			// resuming with the default animSpeed of -1 plays forwards
+			h.Run ("call R1 RunAnimation PauseAnim", "call R2 RunAnimationV2 PauseAnim", "call R2 RunAnimationV2 PauseAnim");
+			Assert.Equal (1f, St ("R1").speed);
+			Assert.Equal (1f, St ("R2").speed);
 		}
 	}
 
@@ -135,6 +137,10 @@ public class WidgetTests
 			h.Run ("wait 1", Tap (1, 0));
 			Assert.False (Playing ("A") || Playing ("B"));
 			Assert.Equal (0.2f, St ("A").time);
+			// a camera not tagged as the main one still takes taps
+			GameObject.Find ("ARCamera").tag = "Untagged";
+			h.Run (Tap (-1, 0));
+			Assert.True (Playing ("A"));
 		}
 	}
 
@@ -175,6 +181,11 @@ public class WidgetTests
 			Assert.Contains ("[IntParam, 3], [FloatParam, 0.5], [Peso, 2]", h.Run ("call P RunAnimator SetIntParam 3", "call P RunAnimator SetFloatParam 0.5",
 				"call P RunAnimator SetOptionalParam Peso", "call P RunAnimator SetFloatOptionalParam 2", "print P Animator parameters"));
 		}
+		// each target is judged by its own Animator
+		using (Harness h = H (Box ("P", 0, 0, C ("Animator"), C ("RunAnimator", "'target':['@P','@Q'],'paramName':['Abrir','Abrir']")), Box ("Q", 3, 3, C ("Animator")))) {
+			h.Run (Tap (0, 0));
+			Assert.True (Get<Animator> ("Q").GetBool ("Abrir") && Get<Animator> ("Q").speed == 1f);
+		}
 	}
 
 	[Fact]
@@ -213,7 +224,8 @@ public class WidgetTests
 		using (Harness h = H (Box ("On", -1, 0, C ("AudioSource"), C ("SoundControlV2", "'eventoBoton':true,'sonar':true")),
 			Box ("Off", 1, 0, C ("AudioSource"), C ("SoundControlV2", "'eventoBoton':true")),
 			Box ("V3a", -1, -1.5, C ("AudioSource"), C ("SoundControlV3", "'target':'@V3a','eventoBoton':true,'sonar':true,'otrosAudios':['@V3b']")),
-			Box ("V3b", 1, -1.5, C ("AudioSource"), C ("SoundControlV3", "'target':'@V3b','iniTime':0.5")))) {
+			Box ("V3b", 1, -1.5, C ("AudioSource"), C ("SoundControlV3", "'target':'@V3b','iniTime':0.5")),
+			Box ("T", 3, 3, C ("AudioSource"), C ("SoundControlV2", "'iniTime':1")))) {
 			h.Run (Tap (-1, 0), "call Off SoundControlV2 PlayAudio", Tap (1, 0), "wait 0.5");
 			Assert.Equal (new[] { true, false, true }, new[] { "On", "Off", "V3b" }.Select (Sounds));
 			h.Run (Tap (-1, -1.5));
@@ -224,6 +236,8 @@ public class WidgetTests
 			Assert.False (Sounds ("V3b"));
 			h.Run ("wait 0.2");
 			Assert.True (Sounds ("V3b"));
+			// the timed V2 lost its track while waiting, and plays once it is back
+			Assert.True (Sounds ("T"));
 		}
 	}
 
@@ -378,9 +392,11 @@ public class WidgetTests
 		using (Harness h = H (Box ("Pista", 3, 3, C ("AvanzaPista")),
 			Box ("Once", -1, 0, C ("OffsetCtrl", "'ejeU':true,'tipoOffset':'ONCE','vueltasOnce':0.25")),
 			Box ("Stop", 1, 0, C ("OffsetCtrl", "'ejeV':true,'scrollSpeed':1,'tipoOffset':'LOOPSTOP'")),
+			Box ("OnceV", -3, 3, C ("OffsetCtrl", "'ejeV':true,'auto':true,'tipoOffset':'ONCE','vueltasOnce':0.25")),
 			Box ("Escala", 0, -1.5, C ("TextureScaleCtrl", "'ejeU':true,'ejeV':true,'auto':true,'scrollSpeed':1")))) {
 			h.Run (Tap (-1, 0), Tap (1, 0), "wait 1");
 			Assert.Equal (new Vector2 (0.25f, 0.25f), Mat ("Once").mainTextureOffset);
+			Assert.Equal (new Vector2 (0.25f, 0.25f), Mat ("OnceV").mainTextureOffset);
 			Assert.InRange (Mat ("Pista").mainTextureOffset.y, -2.3f, -2.1f);
 			Assert.InRange (Mat ("Escala").mainTextureScale.x, 1f, 1.2f);
 			h.Run (Tap (1, 0));
@@ -456,13 +472,16 @@ public class WidgetTests
 	public void SpawningAndExplosion ()
 	{
 		using (Harness h = H (Box ("Modelo", 3, 3), Box ("Chispa", -3, 3), Box ("Btn", 0, -1.5, C ("InstanciaObjetoV2", "'objeto':'@Modelo','botonazo':true,'SoloUno':true,'pos':[0,2,5],'sca':[2,2,2]")),
-			Box ("Casco", 0, 1.5, C ("AudioSource"), C ("ColisionCascos", "'explo':'@Chispa','choque':'@Casco'")))) {
+			Box ("Casco", 0, 1.5, C ("AudioSource"), C ("ColisionCascos", "'explo':'@Chispa','choque':'@Casco'")),
+			Box ("Hoja", -3, -3), Box ("Ins", 3, -3, C ("InstanciaObjeto", "'objeto':'@Hoja'")))) {
 			h.Run (Tap (0, -1.5), Tap (0, -1.5));
 			GameObject clone = Engine.AllObjects ().Single (g => g.name == "Modelo(Clone)");
 			Assert.Equal (new Vector3 (0, 2, 5), clone.transform.position);
 			Assert.Equal (new Vector3 (2, 2, 2), clone.transform.localScale);
 			Assert.Contains ("[AudioSource] Casco plays", h.Run ("call Casco ColisionCascos Explota"));
 			Assert.Equal (new Vector3 (0, 0.01f, 0), GameObject.Find ("Casco/Chispa(Clone)").transform.localPosition);
+			h.Run ("call Ins InstanciaObjeto Instanciar");
+			Assert.Equal (Vector3.one, GameObject.Find ("Hoja(Clone)").transform.localScale);
 		}
 	}
 
@@ -474,17 +493,20 @@ public class WidgetTests
 			Box ("E2", 1, 0, C ("ParticleEmitter", "'emit':false"), C ("ParticlesControl", "'particleSys':['@E2'],'iniTime':0.5,'duracion':0.5")),
 			Box ("S1", -1.2, -1.5, C ("ParticleSystem", "'playOnAwake':false"), C ("ParticlesControlV2", string.Format (v2, "S1", "SWICHEA"))),
 			Box ("S2", 0, -1.5, C ("ParticleSystem"), C ("ParticlesControlV2", string.Format (v2, "S2", "DETIENE"))),
-			Box ("S3", 1.2, -1.5, C ("ParticleSystem", "'playOnAwake':false"), C ("ParticlesControlV2", string.Format (v2, "S3", "DISPARA") + ",'duracion':0.5")))) {
+			Box ("S3", 1.2, -1.5, C ("ParticleSystem", "'playOnAwake':false"), C ("ParticlesControlV2", string.Format (v2, "S3", "DISPARA") + ",'duracion':0.5")),
+			Box ("S4", 3, 3, C ("ParticleSystem", "'playOnAwake':false"), C ("ParticlesControlV2", "'particleSys':['@S4'],'iniTime':0.2,'duracion':0.3")))) {
 			Func<string, bool> emits = p => Get<ParticleEmitter> (p).emit, plays = p => Get<ParticleSystem> (p).isPlaying;
 			h.Run (Tap (-1, 0), "wait 0.2");
 			Assert.True (emits ("E1") && !emits ("E2"));
-			h.Run ("wait 0.4");
+			// the automatic S4 plays from 0.2 s to 0.5 s, then stays stopped
+			Assert.Contains ("S4 stops", h.Run ("wait 0.4"));
 			Assert.True (emits ("E2"));
 			h.Run ("wait 0.6", Tap (-1.2, -1.5), Tap (0, -1.5), Tap (1.2, -1.5));
 			Assert.False (emits ("E1") || emits ("E2"));
 			Assert.Equal (new[] { true, false, true }, new[] { "S1", "S2", "S3" }.Select (plays));
 			h.Run (Tap (-1.2, -1.5), "wait 0.5");
 			Assert.False (plays ("S1") || plays ("S3"));
+			Assert.DoesNotContain ("S4", h.Run ("frames 2"));
 		}
 	}
 
