@@ -150,6 +150,8 @@ public class HomeLoginAndReg : MonoBehaviour
 					localPlayerData.Userid = 1;
 					localPlayerData.LoginType = "Manual";
 					localPlayerData.AmILogedIn = true;
+
+					GlobalControl.Instance.savedPlayerData = localPlayerData;
 					
 					messageText.text = "Usuario creado correctamente.";
 					yield return new WaitForSeconds(1);
@@ -160,6 +162,7 @@ public class HomeLoginAndReg : MonoBehaviour
 					desactivarTodosLosGO();
 					
 					GOMainMenuCO.SetActive(true);
+					DisplayUsername(N["username"].Value);
 					
 				}else{
 

@@ -109,6 +109,8 @@ public class QuizTests
 			Assert.Equal ("Usuario creado correctamente.", Text ("Register/Msg"));
 			h.Run ("wait 3.1");
 			Assert.True (Shown ("MainMenu") && !Shown ("Register"));
+			Assert.True (GlobalControl.Instance.savedPlayerData.AmILogedIn);
+			Assert.Equal ("bea bea", Text ("MainMenu/User") + " " + GlobalControl.Instance.savedPlayerData.Username);
 			Assert.Contains ("bea@mail.test", File.ReadAllText (Path.Combine (h.ServerDir, "users.json")));
 			h.Run ("call UI HomeLoginAndReg ShowReg", "set Register/Email Text text other@mail.test", "call UI HomeLoginAndReg Register", "frames 2");
 			Assert.Equal ("Ya está registrado, prueba con otro correo o usuario.", Text ("Register/Msg"));
