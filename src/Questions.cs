@@ -68,8 +68,8 @@ public class Questions : MonoBehaviour {
 
 
 		Debug.Log(GlobalControl.Instance.LocalCopyOfData.CurrentCards);
-		// The upper bound is exclusive, so with CurrentCards 50 the card is 1 to 49.
-		int preg_rand = Random.Range(1,GlobalControl.Instance.LocalCopyOfData.CurrentCards);
+		// The upper bound is exclusive, so with CurrentCards 50 the card is 1 to 50.
+		int preg_rand = Random.Range(1,GlobalControl.Instance.LocalCopyOfData.CurrentCards + 1);
 		Debug.Log("Tarjeta Random:");		
 		Debug.Log(preg_rand);
 
