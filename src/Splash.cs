@@ -142,7 +142,8 @@ public class Splash : MonoBehaviour {
 					QuestionObject Pregunta = GlobalControl.Instance.localCopyOfQuestionCollection.Question.Find(
 						QuestionObject => QuestionObject.QuestionID == 2 );
 					
-					Debug.Log(Pregunta.QuestionQuestion);
+					if(Pregunta != null)
+						Debug.Log(Pregunta.QuestionQuestion);
 				}
 				else
 				{
