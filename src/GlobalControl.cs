@@ -82,13 +82,19 @@ public class GlobalControl : MonoBehaviour
 	{
 		BinaryFormatter bf = new BinaryFormatter ();
 		FileStream file = File.Open (Application.persistentDataPath + "/GameData/questions_update.binary", FileMode.Open);
-		LocalCopyOfData = (QuestionUpdateData)bf.Deserialize (file);
-		file.Close ();
+		try {
+			LocalCopyOfData = (QuestionUpdateData)bf.Deserialize (file);
+		} finally {
+			file.Close ();
+		}
 
 		BinaryFormatter bf2 = new BinaryFormatter ();
 		FileStream file2 = File.Open (Application.persistentDataPath + "/GameData/questions.binary", FileMode.Open);
-		localCopyOfQuestionCollection = (QuestionDataCollection)bf2.Deserialize (file2);
-		file2.Close ();
+		try {
+			localCopyOfQuestionCollection = (QuestionDataCollection)bf2.Deserialize (file2);
+		} finally {
+			file2.Close ();
+		}
 	}
 
 	public void downloadRemoteQuestions()
