@@ -23,6 +23,7 @@ public class ModelViewGUIC : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			Application.LoadLevel ("RAScene");
+			return;
 		}
 		
 		if (Input.GetKeyDown(KeyCode.Escape))

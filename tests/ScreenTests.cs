@@ -358,7 +358,7 @@ public class ScreenTests
 			Assert.Equal ("Main2", Application.loadedLevelName);
 		}
 		using (Harness h = new Harness (visor)) {
-			h.Run ("frames 1", "key Escape", "frames 1");
+			Assert.DoesNotContain ("[Application.Quit]", h.Run ("frames 1", "key Escape", "frames 1"));
 			Assert.Equal ("RAScene", Application.loadedLevelName);
 		}
 	}
