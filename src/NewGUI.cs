@@ -98,7 +98,8 @@ public class NewGUI : MonoBehaviour {
 				touched = false;
 			}
 		}
-		if (Input.GetKeyDown(KeyCode.Escape)){
+		// The menu, favourites and info panels close on Escape in OnGUI, so it quits only outside them.
+		if (Input.GetKeyDown(KeyCode.Escape) && estadoActual != Estados.MENUOPEN && estadoActual != Estados.FAVORITOSOPEN && estadoActual != Estados.INFO){
 			Application.Quit();
 		}
 	}

@@ -99,6 +99,10 @@ public class ScreenTests
 			Assert.Contains ("texture flashOFF", h.Run ("tap 590 1230", "wait 1.3", "screen"));
 			h.Run ("tap 80 1230", "wait 1.2", "touch 0 Began 500 600", "touch 0 Moved 400 600", "touch 0 Ended 300 600", "wait 1.3");
 			Assert.Contains ("texture flashOFF", h.Run ("screen"));
+			// and Escape closes it, without quitting
+			string escape = h.Run ("tap 80 1230", "wait 1.2", "key Escape", "wait 1.3", "screen");
+			Assert.DoesNotContain ("[Application.Quit]", escape);
+			Assert.Contains ("texture flashOFF", escape);
 			h.Run ("tap 80 1230", "wait 1.2", "tap 300 220", "frames 1");
 			Assert.Equal ("ModeloView", Application.loadedLevelName);
 			Assert.Equal ("Casa.unity3d", PlayerPrefs.GetString ("Aumendato"));
@@ -124,6 +128,14 @@ public class ScreenTests
 			Assert.Contains ("[Application.OpenURL] http://arapp.example", output);
 			Assert.Contains ("label \"Condiciones de uso\"", h.Run ("tap 350 900", "frames 1", "screen"));
 			Assert.Contains ("button \"Info\"", h.Run ("tap 690 100", "frames 1", "screen"));
+			// Escape goes back from the info to the menu, and closes the menu, without quitting
+			string escape = h.Run ("tap 350 900", "frames 1", "key Escape", "frames 1", "screen");
+			Assert.DoesNotContain ("[Application.Quit]", escape);
+			Assert.Contains ("button \"Info\"", escape);
+			escape = h.Run ("key Escape", "wait 1.3", "screen");
+			Assert.DoesNotContain ("[Application.Quit]", escape);
+			Assert.Contains ("texture flashOFF", escape);
+			h.Run ("tap 690 1230", "wait 1.2");
 			Assert.Contains ("texture flashOFF", h.Run ("tap 220 1230", "wait 1.3", "screen"));
 			foreach (var fila in new[] { (290, "IntroTuto"), (410, "EscenaTop"), (510, "EscenaPublicaciones") }) {
 				h.Run ("load Test");
