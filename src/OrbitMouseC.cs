@@ -258,9 +258,9 @@ public class OrbitMouseC : MonoBehaviour {
 			return Vector3.zero;
 		}
 		
-		output.x = float.Parse(vectorArr[0]);
-		output.y = float.Parse(vectorArr[1]);
-		output.z = float.Parse(vectorArr[2]);
+		output.x = float.Parse(vectorArr[0], System.Globalization.CultureInfo.InvariantCulture);
+		output.y = float.Parse(vectorArr[1], System.Globalization.CultureInfo.InvariantCulture);
+		output.z = float.Parse(vectorArr[2], System.Globalization.CultureInfo.InvariantCulture);
 		
 		return output;
 	}

@@ -199,10 +199,10 @@ public class VideoTests
 		using (SqliteConnection c = new SqliteConnection ("Data Source=" + db + ";Pooling=False")) {
 			c.Open ();
 			SqliteCommand cmd = c.CreateCommand ();
-			cmd.CommandText = "INSERT INTO Overlays (Overlay, ID_Tipo_Overlay, Version, Posicion, Rotacion, Escala, AppVersion) VALUES ('Casa.unity3d', 1, 1, '1;2;3', '0;90;0', '2;2;2', 3), ('Plano.unity3d', 1, 1, '0;0;0', '0;0;0', '1;1;1', 1)";
+			cmd.CommandText = "INSERT INTO Overlays (Overlay, ID_Tipo_Overlay, Version, Posicion, Rotacion, Escala, AppVersion) VALUES ('Casa.unity3d', 1, 1, '1;2;3', '0;90;0', '2;2;2', 3), ('Plano.unity3d', 1, 1, '0;0;0', '0;0;0', '1;1;1', 1), ('Medio.unity3d', 1, 1, '0.5;1;0', '0;22.5;0', '1.5;1.5;1.5', 3)";
 			cmd.ExecuteNonQuery ();
 		}
-		foreach (string m in new[] { "Casa", "Cubo", "Plano" })
+		foreach (string m in new[] { "Casa", "Cubo", "Plano", "Medio" })
 			File.WriteAllText (Path.Combine (h.DataDir, m + ".unity3d"), "UnityFS\n" + Casa);
 		return h;
 	}
@@ -232,6 +232,17 @@ public class VideoTests
 				Assert.Equal (Quaternion.identity, cubo.localRotation);
 				Assert.Equal (new Vector3 (10, 10, 10), cubo.localScale);
 				Assert.Contains ("!!!!ERROR-----No existe archivo en DespliegaAumentado", Ver (h, "Nada.unity3d", escena));
+				// the stored placement has decimal points, whatever the device's locale
+				CultureInfo.CurrentCulture = new CultureInfo ("es-ES");
+				try {
+					Ver (h, "Medio.unity3d", escena);
+				} finally {
+					CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+				}
+				Transform medio = GameObject.Find ("Medio.unity3d").transform;
+				Assert.Equal (new Vector3 (0.5f, 1, 0), medio.localPosition);
+				Assert.Equal (22.5f, medio.localEulerAngles.y, 3);
+				Assert.Equal (new Vector3 (15, 15, 15), medio.localScale);
 			}
 	}
 
