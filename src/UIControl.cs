@@ -215,6 +215,12 @@ public class UIControl : MonoBehaviour {
 			LlamaEvento("CambiaCamara");
 		}catch(System.Exception ex){
 			Debug.Log("ERRROR al cambiar la camara "+ex.Message);
+			// A step failed (a tracker not available): the camera and the object tracker run again
+			// in the old direction.
+			CameraDevice.Instance.Init(camaraFrontal ? CameraDevice.CameraDirection.CAMERA_FRONT : CameraDevice.CameraDirection.CAMERA_BACK);
+			CameraDevice.Instance.Start();
+			ObjectTracker objTracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
+			if(objTracker != null){ objTracker.Start(); }
 		}
 		
 	}

@@ -259,6 +259,12 @@ public class ScreenTests
 			Assert.Contains ("[Application.OpenURL] market://details?id=APP_PACKAGE_ID", output);
 			Assert.Contains ("[Application.OpenURL] mailto:contacto@ar-app.example?subject=Comentario", output);
 			Assert.Contains ("[Application.OpenURL] http://ar-app.example", output);
+			// without the marker tracker the switch fails, and the camera and object tracker run again
+			Vuforia.TrackerManager.Instance.GetTracker<Vuforia.MarkerTracker> ().Stop ();
+			Vuforia.TrackerManager.Instance.DeinitTracker<Vuforia.MarkerTracker> ();
+			output = h.Run ("call UI UIControl CambiarCamara");
+			Assert.Contains ("ERRROR al cambiar la camara", output);
+			Assert.Contains ("[CameraDevice] initialised, back camera\n[CameraDevice] started\n[Vuforia] ObjectTracker started", output.Substring (output.IndexOf ("ERRROR")));
 			foreach (var a in new[] { ("Tutorial", "IntroTutoIng"), ("Top5", "EscenaTop"), ("Publicaciones", "EscenaPublicaciones"), ("Stickers", "StickersRA"), ("FullScreen", "ModeloView") }) {
 				h.Run ("load Test");
 				h.Run ("frames 1", Reco (h, "Pagina2", "Casa.unity3d"), "call UI UIControl " + a.Item1, "frames 1");
