@@ -229,7 +229,7 @@ public class UIControl : MonoBehaviour {
 	public void Tutorial(){
 		try{
 			this.LlamaEvento("FM_Tutorial");
-			if(PlayerPrefs.GetString("idioma","Spanish")=="English"){
+			if(PlayerPrefs.GetString("idioma","English")=="English"){
 				Application.LoadLevel("IntroTutoIng");
 			}else{
 				Application.LoadLevel("IntroTuto");
@@ -271,6 +271,7 @@ public class UIControl : MonoBehaviour {
 			// object name.
 			if(!contentsGO.GetComponent<ContetsManager>().trackLost &&
 			contentsGO.GetComponent<ActionsControler>().aumentados !=null &&
+			contentsGO.GetComponent<ActionsControler>().aumentados.Count-1 >= contentsGO.GetComponent<ActionsControler>().aumentadoActual &&
 			contentsGO.GetComponent<ActionsControler>().aumentados[contentsGO.GetComponent<ActionsControler>().aumentadoActual] != null){
 				int aumenIndex=0;
 				aumenIndex = contentsGO.GetComponent<ActionsControler>().aumentadoActual;
@@ -395,8 +396,9 @@ public class UIControl : MonoBehaviour {
 		if(DEBUG){
 			Debug.Log("Done : "+www.isDone);
 		}
+		if(t_dynamic_tx != null){ Destroy(t_dynamic_tx); }
 		t_dynamic_tx = new Texture2D(Screen.width, Screen.height);
-		t_dynamic_tx = www.texture;
+		www.LoadImageIntoTexture(t_dynamic_tx);
 		if(DEBUG){
 			Debug.Log("path: file://" + path);
 		}
@@ -414,6 +416,8 @@ public class UIControl : MonoBehaviour {
 		
 		if(!File.Exists (screenShotFile)){
 			Debug.Log(" No Existe archivo en : "+screenShotFile);
+			EtceteraAndroid.showToast(fotoNoGuardadaTxt, true);
+			return;
 		}
 		
 		AndroidJavaClass _ajc = new AndroidJavaClass("dalsaria.com.pathpluginid.PathID");
@@ -463,6 +467,7 @@ public class UIControl : MonoBehaviour {
 			if(DEBUG){print("text "+w.text);}
 			redes.ExeFoto(w.text,w.text);
 		}
+		w.Dispose();
 		if(contentsGO != null){
 			if(contentsGO.GetComponent<ContetsManager>().trackLost){
 				EscaneandoVisibilidad(true);
