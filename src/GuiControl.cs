@@ -493,6 +493,7 @@ public class GuiControl : MonoBehaviour {
 		// other.
 		screenShotFile = Application.persistentDataPath + "/SavedScreen" + System.DateTime.Now.ToString("HH-mm-ss") + ".png"; //nombre del archivo con la hora + .png
 		bytes = screenShotImage.EncodeToPNG();
+		System.IO.File.WriteAllBytes(screenShotFile, bytes);
 
 		WWWForm form = new WWWForm();
 
@@ -516,6 +517,7 @@ public class GuiControl : MonoBehaviour {
 			
 			
 		}
+		w.Dispose();
 		
 	}
 

@@ -295,6 +295,7 @@ public class NewGUI : MonoBehaviour {
 			Debug.Log ("Toco boton pantalla completa :" + contentsGO);
 			if (contentsGO != null && !contentsGO.GetComponent<ContetsManager> ().trackLost &&
 				contentsGO.GetComponent<ActionsControler>().aumentados != null &&
+				contentsGO.GetComponent<ActionsControler> ().aumentados.Count - 1 >= contentsGO.GetComponent<ActionsControler> ().aumentadoActual &&
 				contentsGO.GetComponent<ActionsControler> ().aumentados [contentsGO.GetComponent<ActionsControler> ().aumentadoActual] != null) {
 				int nContenido = 0;
 				nContenido = contentsGO.GetComponent<ActionsControler> ().aumentadoActual;
@@ -321,6 +322,7 @@ public class NewGUI : MonoBehaviour {
 			// change the GUI state while the capture and file load are running.
 			fileSaved = false;
 			previewImg = null;
+			Destroy (screenShotImage);
 			screenShotImage = new Texture2D (0, 0, TextureFormat.RGB24, false);
 			StartCoroutine (UploadPNG ());
 			previewAbierto = true;
@@ -396,7 +398,7 @@ public class NewGUI : MonoBehaviour {
 		GUI.DrawTexture(new Rect(menuMov,anchoImg*4.8f,anchoScreen/1.25f,1),puntoGris);
 		// The icon column repeats the actions of the text rows beside it.
 		if(GUI.Button(new Rect(menuMov+anchoImg/9,anchoImg*1.2f,altoImg/2,altoImg/2),tutorialIcon,fontStyle)){
-			Application.LoadLevel(1);
+			Application.LoadLevel(PlayerPrefs.GetString ("idioma", "Spanish") == "English" ? "IntroTutoIng" : "IntroTuto");
 		}else if(GUI.Button(new Rect(menuMov+anchoImg/9,anchoImg*1.8f,altoImg/2,altoImg/2),top5Icon,fontStyle)){
 			Top5();
 		}else if(GUI.Button(new Rect(menuMov+anchoImg/9,anchoImg*2.3f,altoImg/2,altoImg/2),publicacionesIcon,fontStyle)){
@@ -611,6 +613,7 @@ public class NewGUI : MonoBehaviour {
 			print("text " + w.text);
 			redes.ExeFoto (w.text, w.text);
 		}
+		w.Dispose ();
 		// The GUI returns to scanning or viewing and the preview lock is released whether or not
 		// the upload succeeded.
 		if (contentsGO != null && contentsGO.GetComponent<ContetsManager> ().trackLost) {
@@ -667,6 +670,9 @@ public class NewGUI : MonoBehaviour {
 		www = new WWW( "file://"+path );
 		yield return www;
 		Debug.Log("Done : "+www.isDone);
+		if (t_dynamic_tx != null) {
+			Destroy (t_dynamic_tx);
+		}
 		t_dynamic_tx = new Texture2D(Screen.width, Screen.height);
 		www.LoadImageIntoTexture(t_dynamic_tx);
 		Debug.Log ("path: file://" + path);
