@@ -99,6 +99,10 @@ public class ScreenTests
 			Assert.Contains ("texture flashOFF", h.Run ("tap 590 1230", "wait 1.3", "screen"));
 			h.Run ("tap 80 1230", "wait 1.2", "touch 0 Began 500 600", "touch 0 Moved 400 600", "touch 0 Ended 300 600", "wait 1.3");
 			Assert.Contains ("texture flashOFF", h.Run ("screen"));
+			// and Escape closes it, without quitting
+			string escape = h.Run ("tap 80 1230", "wait 1.2", "key Escape", "wait 1.3", "screen");
+			Assert.DoesNotContain ("[Application.Quit]", escape);
+			Assert.Contains ("texture flashOFF", escape);
 			h.Run ("tap 80 1230", "wait 1.2", "tap 300 220", "frames 1");
 			Assert.Equal ("ModeloView", Application.loadedLevelName);
 			Assert.Equal ("Casa.unity3d", PlayerPrefs.GetString ("Aumendato"));
@@ -124,6 +128,14 @@ public class ScreenTests
 			Assert.Contains ("[Application.OpenURL] http://arapp.example", output);
 			Assert.Contains ("label \"Condiciones de uso\"", h.Run ("tap 350 900", "frames 1", "screen"));
 			Assert.Contains ("button \"Info\"", h.Run ("tap 690 100", "frames 1", "screen"));
+			// Escape goes back from the info to the menu, and closes the menu, without quitting
+			string escape = h.Run ("tap 350 900", "frames 1", "key Escape", "frames 1", "screen");
+			Assert.DoesNotContain ("[Application.Quit]", escape);
+			Assert.Contains ("button \"Info\"", escape);
+			escape = h.Run ("key Escape", "wait 1.3", "screen");
+			Assert.DoesNotContain ("[Application.Quit]", escape);
+			Assert.Contains ("texture flashOFF", escape);
+			h.Run ("tap 690 1230", "wait 1.2");
 			Assert.Contains ("texture flashOFF", h.Run ("tap 220 1230", "wait 1.3", "screen"));
 			foreach (var fila in new[] { (290, "IntroTuto"), (410, "EscenaTop"), (510, "EscenaPublicaciones") }) {
 				h.Run ("load Test");
@@ -247,6 +259,12 @@ public class ScreenTests
 			Assert.Contains ("[Application.OpenURL] market://details?id=APP_PACKAGE_ID", output);
 			Assert.Contains ("[Application.OpenURL] mailto:contacto@ar-app.example?subject=Comentario", output);
 			Assert.Contains ("[Application.OpenURL] http://ar-app.example", output);
+			// without the marker tracker the switch fails, and the camera and object tracker run again
+			Vuforia.TrackerManager.Instance.GetTracker<Vuforia.MarkerTracker> ().Stop ();
+			Vuforia.TrackerManager.Instance.DeinitTracker<Vuforia.MarkerTracker> ();
+			output = h.Run ("call UI UIControl CambiarCamara");
+			Assert.Contains ("ERRROR al cambiar la camara", output);
+			Assert.Contains ("[CameraDevice] initialised, back camera\n[CameraDevice] started\n[Vuforia] ObjectTracker started", output.Substring (output.IndexOf ("ERRROR")));
 			foreach (var a in new[] { ("Tutorial", "IntroTutoIng"), ("Top5", "EscenaTop"), ("Publicaciones", "EscenaPublicaciones"), ("Stickers", "StickersRA"), ("FullScreen", "ModeloView") }) {
 				h.Run ("load Test");
 				h.Run ("frames 1", Reco (h, "Pagina2", "Casa.unity3d"), "call UI UIControl " + a.Item1, "frames 1");
@@ -358,7 +376,7 @@ public class ScreenTests
 			Assert.Equal ("Main2", Application.loadedLevelName);
 		}
 		using (Harness h = new Harness (visor)) {
-			h.Run ("frames 1", "key Escape", "frames 1");
+			Assert.DoesNotContain ("[Application.Quit]", h.Run ("frames 1", "key Escape", "frames 1"));
 			Assert.Equal ("RAScene", Application.loadedLevelName);
 		}
 	}
