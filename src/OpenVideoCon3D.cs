@@ -130,7 +130,12 @@ public class OpenVideoCon3D : MonoBehaviour {
 		
 		Debug.Log("Se descargo video de la direccion: "+bundleURL);
 		ready = true;
-		// The bytes are written whether or not the request succeeded, and the database row is
+		if(!string.IsNullOrEmpty(www.error))
+		{Debug.Log("!!!ERROR en DescargaVideo : "+www.error);
+			www.Dispose();
+			www = null;
+			yield break;}
+		// The bytes are written only when the request succeeded, and the database row is
 		// added only after playback has started.
 		File.WriteAllBytes(rutaArchivo, www.bytes);// Si el archivo existe lo sobreescribe
 		if(File.Exists(rutaArchivo))

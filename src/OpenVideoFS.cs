@@ -32,7 +32,7 @@ public class OpenVideoFS : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// Raycast. Presion del responsable
-		if(GameObject.Find(cameraName)!=null&&Input.GetButtonDown("Fire1"))
+		if(www==null&&GameObject.Find(cameraName)!=null&&Input.GetButtonDown("Fire1"))
 		{
 			// The camera is looked up by name every frame, so a renamed AR camera silently
 			// disables tapping.
@@ -114,6 +114,11 @@ public class OpenVideoFS : MonoBehaviour {
 		
 		yield return www;
 		Debug.Log("Is Done: "+www.isDone);
+		if(!string.IsNullOrEmpty(www.error))
+		{Debug.Log("!!!ERROR en DescargaVideo : "+www.error);
+			www.Dispose();
+			www = null;
+			yield break;}
 		
 		Debug.Log("Se descargo video de la direccion: "+bundleURL);
 		File.WriteAllBytes(rutaArchivo, www.bytes);// Si el archivo existe lo sobreescribe

@@ -144,6 +144,11 @@ public class OpenVideoFSV2 : MonoBehaviour {
 		// ready is restored before the bytes are written, so taps are accepted again even if the
 		// write then throws.
 		ready = true;
+		if(!string.IsNullOrEmpty(www.error))
+		{Debug.Log("!!!ERROR en DescargaVideo : "+www.error);
+			www.Dispose();
+			www = null;
+			yield break;}
 		File.WriteAllBytes(rutaArchivo, www.bytes);// Si el archivo existe lo sobreescribe
 		if(File.Exists(rutaArchivo))
 			Debug.Log ("Se copio el archivo en : "+rutaArchivo);			

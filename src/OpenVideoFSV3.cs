@@ -134,6 +134,11 @@ public class OpenVideoFSV3 : MonoBehaviour {
 		
 		Debug.Log("Se descargo video de la direccion: "+bundleURL);
 		ready = true;
+		if(!string.IsNullOrEmpty(www.error))
+		{Debug.Log("!!!ERROR en DescargaVideo : "+www.error);
+			www.Dispose();
+			www = null;
+			yield break;}
 		File.WriteAllBytes(rutaArchivo, www.bytes);// Si el archivo existe lo sobreescribe
 		if(File.Exists(rutaArchivo))
 			Debug.Log ("Se copio el archivo en : "+rutaArchivo);			

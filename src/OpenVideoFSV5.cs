@@ -236,6 +236,13 @@ public class OpenVideoFSV5 : MonoBehaviour
         //La descarga termino
         ready = true;
 
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.Log("!!!ERROR en DescargaVideo : " + www.error);
+            www.Dispose();
+            www = null;
+            yield break;
+        }
 
         //Copiamos el archivo al directorio del dispositivo
         System.IO.File.WriteAllBytes(rutaArchivo, www.bytes);

@@ -66,8 +66,7 @@ public class VideoTests
 				Assert.Contains ("--Se descargara Video", h.Run (Tap));
 				Assert.Contains ("text = 32.8%", h.Run ("print Pagina/VideoSec/Porcentaje TextMesh text"));
 				Assert.True (GameObject.Find ("Pagina/VideoSec").GetComponent<Renderer> ().enabled);
-				if (tipo == "OpenVideoFSV2")
-					Assert.DoesNotContain ("--Video a mostrar", h.Run (Tap));
+				Assert.DoesNotContain ("--Video a mostrar", h.Run (Tap));
 				string fin = h.Run ("frames 4");
 				Assert.Contains ("[Handheld.PlayFullScreenMovie] file://" + Clip (h), fin);
 				Assert.Equal (200000, new FileInfo (Clip (h)).Length);
@@ -110,6 +109,21 @@ public class VideoTests
 					Assert.True (Barra);
 					Assert.Contains ("text = 0.0%", h.Run ("print NewUI/UIManager/Loading/Base/Porcentaje Text text"));
 				}
+			}
+	}
+
+	[Fact]
+	public void AFailedDownloadIsNotKeptAndTheNextTapDownloadsAgain ()
+	{
+		foreach (string tipo in new[] { "OpenVideoFS", "OpenVideoFSV2", "OpenVideoFSV3", "OpenVideoFSV4", "OpenVideoFSV5", "OpenVideoCon3D" })
+			using (Harness h = new Harness (Pagina (Video (tipo))).WithServer ()) {
+				Assert.Contains ("404", h.Run ("frames 2", Tap, "frames 2"));
+				Assert.False (File.Exists (Clip (h)));
+				Assert.Equal (-1, Version ("Clip.mp4"));
+				h.ServerFile ("files/videos/Clip.mp4", Mp4 ());
+				h.Run (Tap, "frames 5");
+				Assert.Equal (200000, new FileInfo (Clip (h)).Length);
+				Assert.Equal (1, Version ("Clip.mp4"));
 			}
 	}
 
