@@ -34,12 +34,12 @@ public class VideoSecControl : MonoBehaviour {
 			// A format of nDigits zeros pads frame numbers, so 7 with 4 digits becomes "0007".
 			zeroFill = fill.Substring(0,nDigits);
 			
-			for(int i=imageN; i<nImages;i++){
+			for(int i=imageN; i<imageN+nImages;i++){
 				imageName = baseName+i.ToString(zeroFill);
 				if(PreLoadedText.Length == 0){
 					secuencia.Add(Resources.Load(imageName) as Texture2D);
 				}else{
-					secuencia.Add(PreLoadedText[i]);
+					secuencia.Add(PreLoadedText[i-imageN]);
 				}
 			}
 			

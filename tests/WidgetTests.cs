@@ -397,18 +397,22 @@ public class WidgetTests
 	public void VideoSecAndLoadStartScene ()
 	{
 		string video = "'fps':10,'firstImage':'Cuadro0','nDigits':1,'nImages':3,'PreLoadedText':['Cuadro0','Cuadro1','Cuadro2'],'loop':";
+		// a sequence whose first frame is numbered 1 plays its nImages frames and loops
+		string desde = "'fps':10,'firstImage':'Cuadro1','nDigits':1,'nImages':3,'PreLoadedText':['Cuadro1','Cuadro2','Cuadro3'],'loop':true";
 		using (Harness h = H (Box ("Once", -1, 0, C ("VideoSecControl", video + "false")), Box ("Loop", 1, 0, C ("VideoSecControl", video + "true")),
-			Box ("Carga", 0, -1.5, C ("LoadStartScene", "'timeToComplete':1")))) {
-			string once = "", loop = "";
+			Box ("Carga", 0, -1.5, C ("LoadStartScene", "'timeToComplete':1")), Box ("Desde", 0, 1.5, C ("VideoSecControl", desde)))) {
+			string once = "", loop = "", otro = "";
 			for (int i = 0; i < 45; i++) {
 				h.Run ("frames 1");
-				string a = Mat ("Once")?.mainTexture?.name, b = Mat ("Loop")?.mainTexture?.name;
+				string a = Mat ("Once")?.mainTexture?.name, b = Mat ("Loop")?.mainTexture?.name, c = Mat ("Desde")?.mainTexture?.name;
 				if (a != null && !once.EndsWith (a)) once += a;
 				if (b != null && !loop.EndsWith (b)) loop += b;
+				if (c != null && !otro.EndsWith (c)) otro += c;
 				if (i == 14) Assert.InRange (Mat ("Carga").GetFloat ("_Cutoff"), 0.45f, 0.55f);
 			}
 			Assert.Equal ("Cuadro0Cuadro1Cuadro2", once);
 			Assert.StartsWith ("Cuadro0Cuadro1Cuadro2Cuadro0Cuadro1", loop);
+			Assert.StartsWith ("Cuadro1Cuadro2Cuadro3Cuadro1Cuadro2", otro);
 			Assert.InRange (Mat ("Carga").GetFloat ("_Cutoff"), 1f, 1.04f);
 		}
 	}
