@@ -210,9 +210,8 @@ public class OpenVideoCon3D : MonoBehaviour {
 			{
 				MuestraOcultaTrans( transform.parent.Find("Video"),false);
 			}
-			// This runs after the tracking-lost hide as well, so the video is always left visible
-			// at the end.
-			MuestraOcultaTrans( transform.parent.Find("Video"),true);
+			// The video is left visible only while the target is tracked.
+			MuestraOcultaTrans( transform.parent.Find("Video"),!contents.trackLost);
 		}
 
 		else 
