@@ -55,7 +55,8 @@ public class ControlDBV2 : MonoBehaviour {
 		log = string.Empty;
 
 		filename = Application.persistentDataPath + "/" + dbName;
-		if( !System.IO.File.Exists(filename) )
+		// An empty file is what a failed copy (or an Open on a missing file) leaves, so it is copied again.
+		if( !System.IO.File.Exists(filename) || new FileInfo(filename).Length == 0 )
 		{
 			if(DEBUG)
 			{
@@ -883,7 +884,8 @@ public class ControlDBV2 : MonoBehaviour {
 	
 	/// <summary>
 	/// This selects the overlay names linked to Aumentado rows older than 45 days that are not
-	/// favourites. It uses the same condition as the purge.
+	/// favourites. It uses the same condition as the purge, and leaves out an overlay that a row the
+	/// purge keeps still names.
 	/// </summary>
 	public List<string> ListaImgBorrar()
 	{
@@ -892,7 +894,9 @@ public class ControlDBV2 : MonoBehaviour {
 		string consulta = "SELECT Overlay from Overlays " + 
 						  "WHERE ID_Overlay IN " +
 						  "(SELECT ID_Overlay FROM Aumentado " +
-						  "WHERE (julianday(Date('now')) - julianday(Fecha)) > 45 AND Favorito = 0 )";
+						  "WHERE (julianday(Date('now')) - julianday(Fecha)) > 45 AND Favorito = 0 ) " +
+						  "AND ID_Overlay NOT IN (SELECT ID_Overlay FROM Aumentado " +
+						  "WHERE NOT ((julianday(Date('now')) - julianday(Fecha)) > 45 AND Favorito = 0))";
 		List<string> resultados = new List<string>();
 		SQLiteQuery query = new SQLiteQuery(db, consulta);
 
@@ -907,13 +911,15 @@ public class ControlDBV2 : MonoBehaviour {
 	
 	/// <summary>
 	/// Each marker ID is returned as text so that it can be placed directly in a DELETE statement.
-	/// The same ID can appear more than once.
+	/// The same ID can appear more than once. A marker that a row the purge keeps still names is left out.
 	/// </summary>
 	public List<string> ListaMarcadoresBorrar()
 	{
 		db.Open(filename);
 		string consulta = "SELECT ID_Marcador FROM Aumentado " +
-						  "WHERE (julianday(Date('now')) - julianday(Fecha)) > 45 AND Favorito = 0 " ;
+						  "WHERE (julianday(Date('now')) - julianday(Fecha)) > 45 AND Favorito = 0 " +
+						  "AND ID_Marcador NOT IN (SELECT ID_Marcador FROM Aumentado " +
+						  "WHERE NOT ((julianday(Date('now')) - julianday(Fecha)) > 45 AND Favorito = 0))";
 		List<string> resultados = new List<string>();
 		SQLiteQuery query = new SQLiteQuery(db, consulta);
 
@@ -1224,7 +1230,8 @@ public class ControlDBV2 : MonoBehaviour {
 		
 		SQLiteQuery query;
 		
-		// A blank account leaves ID_Cuenta at -1, and that -1 is stored in the Aumentado row.
+		// A blank account leaves ID_Cuenta at -1, and that -1 is stored in the Aumentado row. The
+		// marker helpers closed the shared connection, so each branch leaves it open again.
 		if(aum.cuenta.Trim() != string.Empty)
 		{
 			cmd = "SELECT ID_Cuenta FROM Cuentas WHERE Cuenta ='" + EscaparSql(aum.cuenta) + "'";
@@ -1258,6 +1265,7 @@ public class ControlDBV2 : MonoBehaviour {
 		else
 		{
 			Debug.Log("!ERROR No hay datos de la cuenta en aum");
+			db.Open( filename );
 		}
 
 		if(aum.publicacion.Trim() != string.Empty)

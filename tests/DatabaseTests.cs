@@ -76,6 +76,11 @@ public class DatabaseTests
 			Sql ("UPDATE Aumentado SET Fecha = date('now', '-60 days') WHERE ID_Marcador IN (" + string.Format (marker, "MViejo") + ", " + string.Format (marker, "MFav") + ")");
 			Sql ("UPDATE Aumentado SET Fecha = date('now', '-45 days') WHERE ID_Marcador = " + string.Format (marker, "MBorde"));
 			Sql ("UPDATE Aumentado SET Favorito = 1 WHERE ID_Marcador = " + string.Format (marker, "MFav"));
+			// An old row whose overlay (Hoy) and one whose marker (MHoy) newer rows still name.
+			Assert.True (Db.InsertNewAumentado (Aum ("Hoy.unity3d"), "MOtro"));
+			Assert.True (Db.InsertNewAumentado (Aum ("Otro.unity3d"), "MHoy"));
+			File.WriteAllText (Path.Combine (h.DataDir, "Otro.unity3d"), "Otro");
+			Sql ("UPDATE Aumentado SET Fecha = date('now', '-60 days') WHERE ID_Aumentado > (SELECT MAX(ID_Aumentado) - 2 FROM Aumentado)");
 			h.Run ("load Test", "frames 5");
 			Assert.Equal ("Hoy.unity3d,Fav.unity3d,Borde.unity3d", Sql ("SELECT Overlay AS v FROM Overlays"));
 			Assert.Equal ("MHoy,MFav,MBorde", Sql ("SELECT Marcador AS v FROM Marcadores"));
@@ -83,6 +88,13 @@ public class DatabaseTests
 			Assert.False (File.Exists (Path.Combine (h.DataDir, "Viejo.unity3d")));
 			foreach (string n in new[] { "Hoy", "Fav", "Borde" })
 				Assert.True (File.Exists (Path.Combine (h.DataDir, n + ".unity3d")));
+			Assert.False (File.Exists (Path.Combine (h.DataDir, "Otro.unity3d")));
+		}
+		// An empty file, as a failed copy leaves it, is copied over on the next start.
+		using (Harness h = new Harness (Scene)) {
+			File.WriteAllBytes (Path.Combine (h.DataDir, "RAenIDB.sqlite"), new byte[0]);
+			h.Run ("frames 5");
+			Assert.Equal ("Asset,Video", Sql ("SELECT Tipo_Overlay AS v FROM CTipo_Overlay ORDER BY ID_Tipo_Overlay"));
 		}
 	}
 
@@ -104,9 +116,10 @@ public class DatabaseTests
 			AumParam p2 = db.SelectParametros ("Auto.unity3d");
 			Assert.Equal ("0.5;-1;2|0;90;0|1;1;1|3", p2.pos + "|" + p2.rot + "|" + p2.sca + "|" + p2.appVersion);
 
-			// No account and no publication: no Aumentado row names the overlay.
-			Record.Exception (() => db.InsertNewAumentado (Aum ("Suelto.unity3d", "", ""), "Otro"));
-			Assert.Equal ("0", Sql ("SELECT COUNT(*) AS v FROM Aumentado a JOIN Overlays o ON a.ID_Overlay = o.ID_Overlay WHERE o.Overlay = 'Suelto.unity3d'"));
+			// No account (and no publication): the Aumentado row holds -1 for what is missing.
+			Assert.True (db.InsertNewAumentado (Aum ("Suelto.unity3d", "", ""), "Otro"));
+			Assert.True (db.InsertNewAumentado (Aum ("Solo.unity3d", ""), "Otro"));
+			Assert.Equal ("Suelto.unity3d/-1/-1,Solo.unity3d/-1/1", Sql ("SELECT o.Overlay || '/' || a.ID_Cuenta || '/' || a.ID_Publicacion AS v FROM Aumentado a JOIN Overlays o ON a.ID_Overlay = o.ID_Overlay WHERE o.Overlay LIKE 'So%' OR o.Overlay LIKE 'Su%'"));
 		}
 	}
 

@@ -7,7 +7,7 @@
 -- Only the tables and columns that the SQL of ControlDBV2, UIControl, NewGUI, GuiControl and
 -- BotonFavorito reads or writes are here. Links between tables are by ID and are not declared as
 -- foreign keys: the code stores -1 in Aumentado.ID_Cuenta / ID_Publicacion when there is none, and
--- the purge deletes overlays and markers that other rows may still name.
+-- BorraObjetoXOverlay deletes a marker that other rows may still name.
 --
 -- Regenerate the database after changing this file (from the repository root):
 --     rm -f src/StreamingAssets/RAenIDB.sqlite
