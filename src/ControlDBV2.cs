@@ -1359,12 +1359,13 @@ public class ControlDBV2 : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The three components are joined with ';'. For example, (1, 2.5, 0) becomes "1;2.5;0". This
-	/// is the form kept in Posicion, Rotacion and Escala.
+	/// The three components are joined with ';', with a decimal point whatever the device's locale.
+	/// For example, (1, 2.5, 0) becomes "1;2.5;0". This is the form kept in Posicion, Rotacion and
+	/// Escala.
 	/// </summary>
 	private string GetStringFromVector(Vector3 strVector)
 	{
-		string txtOut = strVector.x + ";" + strVector.y + ";" + strVector.z;
+		string txtOut = strVector.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + ";" + strVector.y.ToString(System.Globalization.CultureInfo.InvariantCulture) + ";" + strVector.z.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		return txtOut;
 	}
 

@@ -124,7 +124,8 @@ public class CyranexJsonParser {
 	
 	/// <summary>
 	/// Expects "x;y;z", for example "0;1.5;-2" gives (0, 1.5, -2). Any other count of parts gives
-	/// Vector3.zero; non-numeric parts throw. Parsing uses the device culture.
+	/// Vector3.zero; non-numeric parts throw. The parts take a decimal point whatever the device's
+	/// locale.
 	/// </summary>
 	Vector3 GetVector(string strVector)
 	{
@@ -135,9 +136,9 @@ public class CyranexJsonParser {
 			return Vector3.zero;
 		}
 		
-		VecTem.x = float.Parse ( spVector[0]);
-		VecTem.y = float.Parse ( spVector[1]);
-		VecTem.z = float.Parse ( spVector[2]);
+		VecTem.x = float.Parse ( spVector[0], System.Globalization.CultureInfo.InvariantCulture);
+		VecTem.y = float.Parse ( spVector[1], System.Globalization.CultureInfo.InvariantCulture);
+		VecTem.z = float.Parse ( spVector[2], System.Globalization.CultureInfo.InvariantCulture);
 		
 		return VecTem;
 	}

@@ -130,9 +130,9 @@ public class EsceneManager : MonoBehaviour {
 			return Vector3.zero;
 		}
 
-		tmpRegreso.x  = float.Parse(cortaString[0]);
-		tmpRegreso.y  = float.Parse(cortaString[1]);
-		tmpRegreso.z  = float.Parse(cortaString[2]);
+		tmpRegreso.x  = float.Parse(cortaString[0], System.Globalization.CultureInfo.InvariantCulture);
+		tmpRegreso.y  = float.Parse(cortaString[1], System.Globalization.CultureInfo.InvariantCulture);
+		tmpRegreso.z  = float.Parse(cortaString[2], System.Globalization.CultureInfo.InvariantCulture);
 
 		return tmpRegreso;
 

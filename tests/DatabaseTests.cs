@@ -120,6 +120,11 @@ public class DatabaseTests
 			Assert.True (db.InsertNewAumentado (Aum ("Suelto.unity3d", "", ""), "Otro"));
 			Assert.True (db.InsertNewAumentado (Aum ("Solo.unity3d", ""), "Otro"));
 			Assert.Equal ("Suelto.unity3d/-1/-1,Solo.unity3d/-1/1", Sql ("SELECT o.Overlay || '/' || a.ID_Cuenta || '/' || a.ID_Publicacion AS v FROM Aumentado a JOIN Overlays o ON a.ID_Overlay = o.ID_Overlay WHERE o.Overlay LIKE 'So%' OR o.Overlay LIKE 'Su%'"));
+
+			// A comma locale stores the same decimal point.
+			CultureInfo.CurrentCulture = new CultureInfo ("es-ES");
+			try { Assert.True (db.InsertNewAumentado (Aum ("Coma.unity3d"), "Portada")); } finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
+			Assert.Equal ("0.5;-1;2", db.SelectParametros ("Coma.unity3d").pos);
 		}
 	}
 
@@ -177,6 +182,9 @@ public class DatabaseTests
 		Assert.True (l [0].pos == new Vector3 (0.5f, -1, 2) && l [0].sca == new Vector3 (2, 2, 2) && l [0].rot == new Vector3 (0, 90, 0));
 		Assert.Equal ("Video Revista Num1 1 http://v/ 1 Clip.mp4", string.Join (" ", l [1].tipoAsset, l [1].cuenta, l [1].publicacion, l [1].version, l [1].url, l [1].appVersion, l [1].nombreObj));
 		Assert.True (l [1].pos == Vector3.zero && l [1].sca == Vector3.one);
+		CultureInfo.CurrentCulture = new CultureInfo ("es-ES");
+		try { l = new CyranexJsonParser ().ParseString (json); } finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
+		Assert.Equal (new Vector3 (0.5f, -1, 2), l [0].pos);
 		Assert.Empty (new CyranexJsonParser ().ParseString ("{\"Cuenta\": \"\", \"Publicacion\": \"\", \"Eventos\": null}"));
 	}
 }
