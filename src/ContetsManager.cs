@@ -80,10 +80,11 @@ public class ContetsManager : MonoBehaviour {
            imgTg.GetComponent<ImageTargetBehaviour>().appVersion = objetos[0].appVersion;
 		   appVersion = objetos [0].appVersion;
        }
-       // With an empty list, objetos[0] throws here in debug builds, and in DescargaYCarga in any
-       // build.
-       if(DEBUG)
+       // With an empty list there is nothing to load, so objetos[0] and DescargaYCarga are not
+       // reached.
+       if(DEBUG && objetos.Count > 0)
         Debug.Log("###########   "+objetos[0].version);
+       if (objetos.Count > 0)
        DescargaYCarga();
        if ((transform.GetComponent<ActionsControler>() != null))
           transform.GetComponent<ActionsControler>().PreparaAccion(ref this.objetos, 0);
@@ -163,8 +164,9 @@ public class ContetsManager : MonoBehaviour {
     
   public void ClearAllCache()
    {
+       bool limpio = Caching.CleanCache();
        if (DEBUG)
-           print("limpia cache: " + Caching.CleanCache());
+           print("limpia cache: " + limpio);
    }
 
    private void Parsea(string metad)
@@ -263,7 +265,7 @@ public class ContetsManager : MonoBehaviour {
         }
         if (DEBUG)
             Debug.Log("Is Done: " + www.isDone);
-        if (www.isDone)
+        if (www.isDone && String.IsNullOrEmpty(www.error))
         {
 
             if (DEBUG)
@@ -326,7 +328,7 @@ public class ContetsManager : MonoBehaviour {
         {
             if (DEBUG)
                 print("Is Done: " + www.isDone);
-            if (www.isDone)
+            if (www.isDone && String.IsNullOrEmpty(www.error))
             {
                 if (DEBUG)
                     Debug.Log("Se descargo Asset " + nAumentado + " de la direccion: " + bundleURL);
@@ -732,12 +734,12 @@ public class ContetsManager : MonoBehaviour {
         try
         {
             //Para las dos camaras
-            TrackerManager.Instance.DeinitTracker<ObjectTracker>();
+            ObjectTracker oT = TrackerManager.Instance.GetTracker<ObjectTracker>();
             estado = 1;
             estado = 2;
-            ObjectTracker oT = TrackerManager.Instance.GetTracker<ObjectTracker>();
+            TrackerManager.Instance.DeinitTracker<ObjectTracker>();
             // Trackers are stopped and deinitialised, then initialised and started again. oT and
-            // mT are references taken before deinit and are reused for Start.
+            // mT are taken again from InitTracker, since a deinitialised tracker is gone.
             TrackerManager.Instance.DeinitTracker<ObjectTracker>();
             estado = 3;
             oT.Stop();
@@ -752,9 +754,9 @@ public class ContetsManager : MonoBehaviour {
             trackLost = true;
             estado = 8;
             estado = 9;
-            TrackerManager.Instance.InitTracker<MarkerTracker>();
+            mT = TrackerManager.Instance.InitTracker<MarkerTracker>();
 			estado = 10;
-			TrackerManager.Instance.InitTracker<ObjectTracker>();
+			oT = TrackerManager.Instance.InitTracker<ObjectTracker>();
             estado = 11;
             estado = 12;
             oT.Start();

@@ -140,8 +140,11 @@ public class ArTests
 			Assert.False (File.Exists (Path.Combine (h.DataDir, "Roto.unity3d")));
 			Assert.Equal (-1, Version ("Roto.unity3d"));
 			h.Run ("track Pagina1 lost");
-			Reco (h, "Pagina2", Item ("Video", "Malo.mp4"));
+			Reco (h, "Pagina2", Item ("Video", "Malo.mp4"), Item ("Asset", "Falta.unity3d"));
 			h.Run ("wait 4");
+			// The server has no Falta.unity3d (404): nothing is kept, so the next recognition asks again.
+			Assert.False (File.Exists (Path.Combine (h.DataDir, "Falta.unity3d")));
+			Assert.Equal (-1, Version ("Falta.unity3d"));
 			Assert.True (File.Exists (Path.Combine (h.DataDir, "Malo.mp4")));
 			string log = h.Run ("wait 1.5");
 			Assert.Contains ("el video no estuvo listo en 5 s", log);
@@ -244,6 +247,11 @@ public class ArTests
 			h.Run ("call ContetsManager ContetsManager MuestraObjs true");
 			Assert.True (Rend ("Casa.unity3d").enabled);
 			Assert.False (Rend ("Casa.unity3d/Secreto").enabled);
+			// Stopped trackers (as CambiarCamara leaves them before its restart) are restarted too.
+			TrackerManager.Instance.GetTracker<ObjectTracker> ().Stop ();
+			TrackerManager.Instance.GetTracker<MarkerTracker> ().Stop ();
+			Assert.Contains ("Estado al salir :13", h.Run ("call ContetsManager ContetsManager RestartTrack"));
+			Assert.Contains ("Pagina1 TRACKED", h.Run ("track Pagina1 lost", "track Pagina1 found"));
 		}
 	}
 
