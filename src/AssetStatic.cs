@@ -42,6 +42,7 @@ public class AssetStatic : MonoBehaviour {
 		{
 			Debug.Log("Contents Manager or camera not found");
 			enabled = false;
+			return;
 		}
 
 		// Throws if no object named "CloudRecoTarget" exists.
@@ -54,7 +55,7 @@ public class AssetStatic : MonoBehaviour {
 			ParentCamera();
 
 		// Reset here, so Start pins content to the camera only if tracking is lost between Awake
-		// and Start.
+		// and Start. Without a handler the content stays where Awake pinned it.
 		CM.trackLost = false;
 	
 	}
@@ -63,7 +64,7 @@ public class AssetStatic : MonoBehaviour {
 	
 		if(CM.trackLost)
 			ParentCamera();
-		else
+		else if(cRTEH != null)
 			ParentImage();
 	}
 
@@ -123,8 +124,11 @@ public class AssetStatic : MonoBehaviour {
 	public void DestroyObject()
 	{
 		Debug.Log("Destroy " + gameObject.name);
-		cRTEH.isAssetStatic = false;
-		cRTEH.JalarTrackingLost();
+		if(cRTEH != null)
+		{
+			cRTEH.isAssetStatic = false;
+			cRTEH.JalarTrackingLost();
+		}
 		Destroy(gameObject);
 	}
 }

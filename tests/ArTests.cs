@@ -216,6 +216,17 @@ public class ArTests
 			Assert.Null (GameObject.Find ("ARCamera/Cartel.unity3d"));
 			Assert.True (Pidiendo && Cm.trackLost);
 		}
+		// A CloudRecoTarget without its handler: the content stays pinned under the camera and closes.
+		string sinHandler = Escena.Replace (", {\"type\": \"CloudRecoTrackableEventHandler\"}", "").TrimEnd ().TrimEnd (']') + """
+			, {"name": "Pieza", "components": [{"type": "MeshRenderer"}, {"type": "AssetStatic", "btCerrar": "@Pieza/Cerrar", "posinCamera": [0, 0, 5], "scainCamera": [1, 1, 1]}],
+			 "children": [{"name": "Cerrar", "active": false, "components": [{"type": "BoxCollider"}, {"type": "AssetStaticClose", "assetStatic": "@Pieza"}]}]}]
+			""";
+		using (Harness h = Escenario (sinHandler)) {
+			Assert.Equal (new Vector3 (0, 0, 5), GameObject.Find ("ARCamera/Pieza").transform.localPosition);
+			Assert.True (GameObject.Find ("ARCamera/Pieza/Cerrar").activeSelf);
+			h.Run ("tap 400 640");
+			Assert.Null (GameObject.Find ("ARCamera/Pieza"));
+		}
 	}
 
 	[Fact]

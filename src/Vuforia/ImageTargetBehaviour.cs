@@ -23,7 +23,7 @@ public class ImageTargetBehaviour : ImageTargetAbstractBehaviour
 	{
 		bool success = false;
 		if (GameObject.Find ("ARCamera") != null) {	
-			arCamera = GameObject.Find ("ARCamera").transform.Find ("Camera").transform;
+			arCamera = GameObject.Find ("ARCamera").transform.Find ("Camera");
 		}
 
 
