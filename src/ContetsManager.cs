@@ -265,7 +265,7 @@ public class ContetsManager : MonoBehaviour {
         }
         if (DEBUG)
             Debug.Log("Is Done: " + www.isDone);
-        if (www.isDone && String.IsNullOrEmpty(www.error))
+        if (www.isDone)
         {
 
             if (DEBUG)
