@@ -85,7 +85,7 @@ public class ContetsManager : MonoBehaviour {
        if(DEBUG && objetos.Count > 0)
         Debug.Log("###########   "+objetos[0].version);
        if (objetos.Count > 0)
-       DescargaYCarga();
+           DescargaYCarga();
        if ((transform.GetComponent<ActionsControler>() != null))
           transform.GetComponent<ActionsControler>().PreparaAccion(ref this.objetos, 0);
        else
