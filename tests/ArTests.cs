@@ -140,8 +140,11 @@ public class ArTests
 			Assert.False (File.Exists (Path.Combine (h.DataDir, "Roto.unity3d")));
 			Assert.Equal (-1, Version ("Roto.unity3d"));
 			h.Run ("track Pagina1 lost");
-			Reco (h, "Pagina2", Item ("Video", "Malo.mp4"));
+			Reco (h, "Pagina2", Item ("Video", "Malo.mp4"), Item ("Asset", "Falta.unity3d"));
 			h.Run ("wait 4");
+			// The server has no Falta.unity3d (404): nothing is kept, so the next recognition asks again.
+			Assert.False (File.Exists (Path.Combine (h.DataDir, "Falta.unity3d")));
+			Assert.Equal (-1, Version ("Falta.unity3d"));
 			Assert.True (File.Exists (Path.Combine (h.DataDir, "Malo.mp4")));
 			string log = h.Run ("wait 1.5");
 			Assert.Contains ("el video no estuvo listo en 5 s", log);
@@ -213,6 +216,17 @@ public class ArTests
 			Assert.Null (GameObject.Find ("ARCamera/Cartel.unity3d"));
 			Assert.True (Pidiendo && Cm.trackLost);
 		}
+		// A CloudRecoTarget without its handler: the content stays pinned under the camera and closes.
+		string sinHandler = Escena.Replace (", {\"type\": \"CloudRecoTrackableEventHandler\"}", "").TrimEnd ().TrimEnd (']') + """
+			, {"name": "Pieza", "components": [{"type": "MeshRenderer"}, {"type": "AssetStatic", "btCerrar": "@Pieza/Cerrar", "posinCamera": [0, 0, 5], "scainCamera": [1, 1, 1]}],
+			 "children": [{"name": "Cerrar", "active": false, "components": [{"type": "BoxCollider"}, {"type": "AssetStaticClose", "assetStatic": "@Pieza"}]}]}]
+			""";
+		using (Harness h = Escenario (sinHandler)) {
+			Assert.Equal (new Vector3 (0, 0, 5), GameObject.Find ("ARCamera/Pieza").transform.localPosition);
+			Assert.True (GameObject.Find ("ARCamera/Pieza/Cerrar").activeSelf);
+			h.Run ("tap 400 640");
+			Assert.Null (GameObject.Find ("ARCamera/Pieza"));
+		}
 	}
 
 	[Fact]
@@ -244,6 +258,11 @@ public class ArTests
 			h.Run ("call ContetsManager ContetsManager MuestraObjs true");
 			Assert.True (Rend ("Casa.unity3d").enabled);
 			Assert.False (Rend ("Casa.unity3d/Secreto").enabled);
+			// Stopped trackers (as CambiarCamara leaves them before its restart) are restarted too.
+			TrackerManager.Instance.GetTracker<ObjectTracker> ().Stop ();
+			TrackerManager.Instance.GetTracker<MarkerTracker> ().Stop ();
+			Assert.Contains ("Estado al salir :13", h.Run ("call ContetsManager ContetsManager RestartTrack"));
+			Assert.Contains ("Pagina1 TRACKED", h.Run ("track Pagina1 lost", "track Pagina1 found"));
 		}
 	}
 
