@@ -28,14 +28,8 @@ public class Test : MonoBehaviour
 
         print("Is Done: " + www.isDone);
 
-        if (!string.IsNullOrEmpty(www.error))
-        {
-            print("Error: " + www.error);
-        }
-        else
-        {
-            // Needs a Renderer on this GameObject.
+        // Needs a Renderer on this GameObject.
+        if (string.IsNullOrEmpty(www.error))
             GetComponent<Renderer>().material.mainTexture = www.texture;
-        }
     }
 }

@@ -395,7 +395,7 @@ public class ScreenTests
 			Assert.Equal ((6, 4), (t.width, t.height));
 		}
 		using (Harness h = new Harness (escena).WithServer ()) {
-			Assert.Contains ("Error: 404", h.Run ("frames 1", "wait 0.5"));
+			h.Run ("frames 1", "wait 0.5");
 			Assert.Null (GameObject.Find ("Pagina").GetComponent<Renderer> ().material.mainTexture);
 		}
 	}
