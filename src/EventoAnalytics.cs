@@ -33,12 +33,11 @@ public class EventoAnalytics: MonoBehaviour {
 	
 	public void LlamaEvento()
 	{
-		string nombreEvento = nomEvent;
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		// The event name is also used as a key with value true, next to the device id.
 		dic.Add(nomEvent, presionado);
 		dic.Add("UserID", SystemInfo.deviceUniqueIdentifier);
 
-		UnityAnalytics.CustomEvent(nombreEvento, dic);	
+		UnityAnalytics.CustomEvent(nomEvent, dic);	
 	}
 }
