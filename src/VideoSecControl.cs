@@ -56,7 +56,7 @@ public class VideoSecControl : MonoBehaviour {
 			// imgActual -1 marks a finished sequence that does not loop and stops texture changes.
 			if(imgActual >= 0 && Time.time - lastTime >= timebImages)
             {
-				renderer.material.mainTexture = (Texture2D)secuencia[imgActual];
+				renderer.material.mainTexture = secuencia[imgActual];
 				imgActual++;
 				lastTime = Time.time;
 			}
