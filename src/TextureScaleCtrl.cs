@@ -17,8 +17,8 @@ public class TextureScaleCtrl : MonoBehaviour {
 		LOOPSTOP
 	}
 	
-	private float xOffset;
-	private float yOffset;
+	private float xScale;
+	private float yScale;
 	private bool inicia;
 	private float iniTime;
 	
@@ -66,21 +66,21 @@ public class TextureScaleCtrl : MonoBehaviour {
 
 	public void LoopOffset(){
 		if(ejeU)
-			xOffset = (Time.time - iniTime) *scrollSpeed;
+			xScale = (Time.time - iniTime) *scrollSpeed;
 		if(ejeV)
-			yOffset = (Time.time - iniTime) *scrollSpeed;
+			yScale = (Time.time - iniTime) *scrollSpeed;
 
 		// ONCE stops once U (or V, when only V is on) reaches vueltasOnce, e.g. speed 0.5 and 1 turn
 		// stops after 2s.
-		if((ejeU ? xOffset : yOffset) >= vueltasOnce && tipoOffset == TiposOffsets.ONCE){
+		if((ejeU ? xScale : yScale) >= vueltasOnce && tipoOffset == TiposOffsets.ONCE){
 			if(ejeU)
-				xOffset = vueltasOnce;
+				xScale = vueltasOnce;
 			if(ejeV)
-				yOffset = vueltasOnce;
+				yScale = vueltasOnce;
 			inicia = false;
 		}
 		// With only one axis on, the other scale stays 0.
-		renderer.material.SetTextureScale("_MainTex", new Vector2(xOffset,yOffset) );
+		renderer.material.SetTextureScale("_MainTex", new Vector2(xScale,yScale) );
 	}
 
 	/// <summary>
