@@ -119,8 +119,8 @@ public class OpenVideoCon3D : MonoBehaviour {
 		try{
 			
 			www = new WWW(bundleURL);
-		}catch (System.Exception ex)
-		{System.Exception e = ex;
+		}catch (System.Exception e)
+		{
 			Debug.Log("!!!ERROR en DescargaVideo : "+e.Message);}
 		
 		// WWW is yielded directly, so the coroutine resumes only once the request has finished; if

@@ -125,8 +125,8 @@ public class OpenVideoFSV3 : MonoBehaviour {
 		try{
 			
 			www = new WWW(bundleURL);
-		}catch (System.Exception ex)
-		{System.Exception e = ex;
+		}catch (System.Exception e)
+		{
 			Debug.Log("!!!ERROR en DescargaVideo : "+e.Message);}
 		
 		yield return www;
