@@ -181,7 +181,7 @@ public class HomeLoginAndReg : MonoBehaviour
 	}
 
 	#endregion
-	void P (string aText)
+	void AddToInGameLog (string aText)
 	{
 		m_InGameLog += aText + "\n";
 	}
