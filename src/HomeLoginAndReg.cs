@@ -199,9 +199,9 @@ public class HomeLoginAndReg : MonoBehaviour
 		DisplayUsername(string.Empty);
 	}
 
-	void DisplayUsername(string result){
-		mainMenuUsername.text = result;
-		print (result);
+	void DisplayUsername(string shownName){
+		mainMenuUsername.text = shownName;
+		print (shownName);
 	}
 	
 	public void ShowReg ()
