@@ -181,7 +181,7 @@ public class HomeLoginAndReg : MonoBehaviour
 	}
 
 	#endregion
-	void P (string aText)
+	void AddToInGameLog (string aText)
 	{
 		m_InGameLog += aText + "\n";
 	}
@@ -199,9 +199,9 @@ public class HomeLoginAndReg : MonoBehaviour
 		DisplayUsername(string.Empty);
 	}
 
-	void DisplayUsername(string result){
-		mainMenuUsername.text = result;
-		print (result);
+	void DisplayUsername(string shownName){
+		mainMenuUsername.text = shownName;
+		print (shownName);
 	}
 	
 	public void ShowReg ()
