@@ -1,4 +1,4 @@
-// The AR viewer's jobs through the Player: cloud recognition of a page, download and display of its
+// The AR viewer through the Player: cloud recognition of a page, download and display of its
 // bundles and videos, tracking loss, pinned content, the trackers and the magazine cover.
 using System.Globalization;
 using System.IO;

@@ -1,4 +1,4 @@
-// The content database's jobs: ControlDBV2 and ContetsManager in a scene of their own (as the AR
+// The content database: ControlDBV2 and ContetsManager in a scene of their own (as the AR
 // scene has them), the first run and its purge, recording downloads, favourites, deletions, saved
 // images, and the metadata parser.
 using System.Collections.Generic;

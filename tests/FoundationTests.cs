@@ -1,4 +1,4 @@
-// The foundation's jobs, through the Player: start scene, one GlobalControl, menus, timed removal,
+// The common scripts through the Player: the start scene, one GlobalControl, menus, timed removal,
 // motion, spawning, taps and the pause notice.
 using UnityEngine;
 using Xunit;

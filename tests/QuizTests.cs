@@ -1,4 +1,4 @@
-// The quiz game's jobs, through the Player with the stand-in server in-process: splash, register,
+// The quiz game through the Player, with the stand-in server in-process: splash, register,
 // login, catalogue sync and questions.
 using System.Collections.Generic;
 using System.IO;

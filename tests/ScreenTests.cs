@@ -1,4 +1,4 @@
-// The screens' jobs through the Player: NewGUI and GuiControl (immediate GUI), UIControl and its
+// The screens through the Player: NewGUI and GuiControl (immediate GUI), UIControl and its
 // favourite buttons (uGUI), the model viewer's GUI, the rotation sliders, JarTest and Test.
 using System.IO;
 using System.Linq;
