@@ -1,5 +1,5 @@
-// Stand-in for SQLiteDB, the connection class of the SQLite plug-in the Unity project used (not in
-// the first commit): one open database file at a time, over Microsoft.Data.Sqlite.
+// Stand-in for SQLiteDB, the connection class of the SQLite plug-in the Unity project used (whose
+// code the project does not hold): one open database file at a time, over Microsoft.Data.Sqlite.
 using System;
 using Microsoft.Data.Sqlite;
 

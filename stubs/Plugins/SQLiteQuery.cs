@@ -1,5 +1,5 @@
-// Stand-in for SQLiteQuery, the statement class of the SQLite plug-in the Unity project used (not
-// in the first commit): one SQL statement on an open SQLiteDB, stepped row by row, over
+// Stand-in for SQLiteQuery, the statement class of the SQLite plug-in the Unity project used (whose
+// code the project does not hold): one SQL statement on an open SQLiteDB, stepped row by row, over
 // Microsoft.Data.Sqlite.
 using System;
 using Microsoft.Data.Sqlite;
