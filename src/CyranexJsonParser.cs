@@ -33,9 +33,9 @@ public class CyranexJsonParser {
 		Debug.Log("deserialized: " + dict.GetType());
 		
 		string cuenta = (string) dict ["Cuenta"];
-		string response = (string) dict ["Publicacion"];
+		string publicacion = (string) dict ["Publicacion"];
 		
-		Aumentado numb;
+		Aumentado aumentado;
 		
 		if (listOfEventos == null) {
 			Debug.Log("dict['Eventos'] es nulo");
@@ -45,41 +45,41 @@ public class CyranexJsonParser {
 		
 			foreach(object o in listOfEventos)
 			{
-				numb = new Aumentado();
+				aumentado = new Aumentado();
 				var entry = o as Dictionary<string, object>;
 
-				numb.tipoAsset = (string) entry ["Tipo"];
+				aumentado.tipoAsset = (string) entry ["Tipo"];
 				Debug.Log ("tipo :" + (string) entry ["Tipo"]);
 				
-				numb.cuenta = cuenta;
+				aumentado.cuenta = cuenta;
 				Debug.Log ("cuenta : " + cuenta);
 
-				numb.publicacion = response;
+				aumentado.publicacion = publicacion;
 
-				numb.pos = GetVector ((string) entry ["Pos"]);
+				aumentado.pos = GetVector ((string) entry ["Pos"]);
 				Debug.Log ("Pos :" + (string) entry ["Pos"]);
 
-				numb.sca = GetVector ((string) entry ["Sca"]);
+				aumentado.sca = GetVector ((string) entry ["Sca"]);
 				Debug.Log ("Sca :" + (string) entry ["Sca"]);
 
-				numb.rot = GetVector ((string) entry ["Rot"]);
+				aumentado.rot = GetVector ((string) entry ["Rot"]);
 				Debug.Log ("Rot :" + (string) entry ["Rot"]);
 
-				numb.version = (string) entry ["version"];
+				aumentado.version = (string) entry ["version"];
 				Debug.Log ("version :" + (string) entry ["version"]);
 
-				numb.url = (string) entry["urlbase"];
+				aumentado.url = (string) entry["urlbase"];
 				Debug.Log ("url :" + (string) entry ["urlbase"]);
 
 				if(entry.ContainsKey("AppVersion")){
 					// AppVersion arrives as a string and must hold an integer, or int.Parse
 					// throws.
-					numb.appVersion = int.Parse((string) entry ["AppVersion"]);
+					aumentado.appVersion = int.Parse((string) entry ["AppVersion"]);
 					Debug.Log ("AppVersion :" + (string) entry ["AppVersion"]);
 				}else{
 					//Si no contiene el valor la version de la app es la 1
-					numb.appVersion = 1;
-					Debug.Log ("AppVersion Legacy:" + numb.appVersion);
+					aumentado.appVersion = 1;
+					Debug.Log ("AppVersion Legacy:" + aumentado.appVersion);
 				}
 
 				// The highest-numbered "archivos" key wins; only one list is read. Each list needs
@@ -90,32 +90,32 @@ public class CyranexJsonParser {
 
 					var archivos = (List<object>) entry["archivos4"];
 					var arch1 = archivos[1] as Dictionary<string, object>;
-					numb.nombreObj = (string) arch1["Android"];
-					Debug.Log("Nombre: " + numb.nombreObj);
+					aumentado.nombreObj = (string) arch1["Android"];
+					Debug.Log("Nombre: " + aumentado.nombreObj);
                     
 				}else if (entry.ContainsKey("archivos3"))
 				{
 					var archivos = (List<object>) entry["archivos3"];
 					var arch1 = archivos[1] as Dictionary<string, object>;
-					numb.nombreObj = (string) arch1["Android"];
+					aumentado.nombreObj = (string) arch1["Android"];
 					Debug.Log("file " + (string) arch1["Android"]);
 					
 				}else if (entry.ContainsKey("archivos2"))
 				{
 					var archivos = (List<object>) entry["archivos2"];
 					var arch1 = archivos[1] as Dictionary<string, object>;
-					numb.nombreObj = (string) arch1["Android"];
+					aumentado.nombreObj = (string) arch1["Android"];
 					Debug.Log("file " + (string) arch1["Android"]);
 					
 				}else if (entry.ContainsKey("archivos"))
 				{
 					var archivos = (List<object>) entry["archivos"];
 					var arch1 = archivos[1] as Dictionary<string, object>;
-					numb.nombreObj = (string) arch1["Android"];
+					aumentado.nombreObj = (string) arch1["Android"];
 					Debug.Log("file " + (string) arch1["Android"]);
 				}
 				
-				objetos.Add (numb);
+				objetos.Add (aumentado);
 			}
 		}
 		
