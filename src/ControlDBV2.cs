@@ -1363,10 +1363,9 @@ public class ControlDBV2 : MonoBehaviour {
 	/// For example, (1, 2.5, 0) becomes "1;2.5;0". This is the form kept in Posicion, Rotacion and
 	/// Escala.
 	/// </summary>
-	private string GetStringFromVector(Vector3 strVector)
+	private string GetStringFromVector(Vector3 vector)
 	{
-		string txtOut = strVector.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + ";" + strVector.y.ToString(System.Globalization.CultureInfo.InvariantCulture) + ";" + strVector.z.ToString(System.Globalization.CultureInfo.InvariantCulture);
-		return txtOut;
+		return vector.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + ";" + vector.y.ToString(System.Globalization.CultureInfo.InvariantCulture) + ";" + vector.z.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>
