@@ -795,7 +795,7 @@ public class ControlDBV2 : MonoBehaviour {
 		
 		int idOverlay = 0;
 		int idAumentado = 0;
-		int idMarcardor = 0;
+		int idMarcador = 0;
 
 		consulta = "SELECT ID_Overlay FROM Overlays WHERE Overlay = '" + EscaparSql(overlay) + "'";
 		query = new SQLiteQuery(db,consulta);
@@ -818,7 +818,7 @@ public class ControlDBV2 : MonoBehaviour {
 		query = new SQLiteQuery(db,consulta);
 		while(query.Step())
 		{
-			idMarcardor = query.GetInteger("ID_Marcador");
+			idMarcador = query.GetInteger("ID_Marcador");
 		}
 		query.Release();
 
@@ -861,7 +861,7 @@ public class ControlDBV2 : MonoBehaviour {
 		}
 		
 		consulta ="DELETE FROM Marcadores "+
-			"WHERE ID_Marcador = " + idMarcardor;
+			"WHERE ID_Marcador = " + idMarcador;
 		try
 		{
 			query = new SQLiteQuery(db,consulta);
