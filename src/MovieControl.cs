@@ -203,7 +203,7 @@ public class MovieControl : MonoBehaviour
 		{
 			if(ruta != string.Empty)
 			{
-				VideoPlaybackBehaviour videPlaybackBehavioor = (VideoPlaybackBehaviour)gameObject.transform.GetComponentInChildren<VideoPlaybackBehaviour>();
+				VideoPlaybackBehaviour videPlaybackBehavioor = gameObject.transform.GetComponentInChildren<VideoPlaybackBehaviour>();
 				
 				if (DEBUG) 
 				{
