@@ -203,13 +203,13 @@ public class MovieControl : MonoBehaviour
 		{
 			if(ruta != string.Empty)
 			{
-				VideoPlaybackBehaviour videPlaybackBehavioor = gameObject.transform.GetComponentInChildren<VideoPlaybackBehaviour>();
+				VideoPlaybackBehaviour videoPlaybackBehaviour = gameObject.transform.GetComponentInChildren<VideoPlaybackBehaviour>();
 				
 				if (DEBUG) 
 				{
-					print("-- videoPlaybackBehavioor " + videPlaybackBehavioor);
-					print("--video en StartPlay : " + (videPlaybackBehavioor.VideoPlayer != null));
-					print("--m_path : " + videPlaybackBehavioor.m_path);
+					print("-- videoPlaybackBehavioor " + videoPlaybackBehaviour);
+					print("--video en StartPlay : " + (videoPlaybackBehaviour.VideoPlayer != null));
+					print("--m_path : " + videoPlaybackBehaviour.m_path);
 				}
 				
 				PlayMovie();
