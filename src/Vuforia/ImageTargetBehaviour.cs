@@ -21,14 +21,12 @@ public class ImageTargetBehaviour : ImageTargetAbstractBehaviour
 	/// </summary>
 	protected override bool CorrectScaleImpl()
 	{
-		bool success = false;
 		if (GameObject.Find ("ARCamera") != null) {	
 			arCamera = GameObject.Find ("ARCamera").transform.Find ("Camera");
 		}
 
 
 		transform.localScale = new Vector3 (10f, 10f, 10f);
-		success = true;
 
 		if (arCamera != null) {
 			arCamera.camera.nearClipPlane = 200;
@@ -36,7 +34,7 @@ public class ImageTargetBehaviour : ImageTargetAbstractBehaviour
 			} else {
 				Debug.Log ("--Escala 10");		
 		}
-		return success;
+		return true;
 	}
 }
 }
