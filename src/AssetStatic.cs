@@ -108,11 +108,11 @@ public class AssetStatic : MonoBehaviour {
 		btCerrar.SetActive(true);
 
 		// Detener tracker
-		ObjectTracker tracker1 = TrackerManager.Instance.GetTracker<ObjectTracker>();
+		ObjectTracker tracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
 		
-		if(tracker1 != null)
+		if(tracker != null)
 		{
-			tracker1.TargetFinder.Stop();
+			tracker.TargetFinder.Stop();
 		}
 
 	}
