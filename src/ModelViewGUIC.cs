@@ -52,7 +52,7 @@ public class ModelViewGUIC : MonoBehaviour
 	{
 		miEstilo.normal.background = null;
 		miEstilo.alignment = TextAnchor.MiddleCenter;
-		miEstilo.fontSize = (int)(18);
+		miEstilo.fontSize = 18;
 		miEstilo.fontStyle = FontStyle.Bold;
 		miEstilo.normal.textColor = Color.white;
 		
