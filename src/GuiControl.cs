@@ -376,7 +376,7 @@ public class GuiControl : MonoBehaviour {
 
 		// When the cover reaches the top, the current scene is recorded as the previous one before
 		// the other scene is loaded.
-		if(lerpVar <= (0) ){
+		if(lerpVar <= 0 ){
 			
 			
 			if(subeBaja == 1 || subeBaja == 3){
