@@ -148,7 +148,7 @@ public class NewGUI : MonoBehaviour {
 		miEstilo.alignment = TextAnchor.MiddleCenter;
 		// Scales text by the rounded aspect ratio. For example, 1920/1080 = 1.78 rounds to 2,
 		// giving size 20, and a landscape ratio such as 0.56 rounds to 1, giving 10.
-		miEstilo.fontSize = Mathf.RoundToInt((altoScreen / anchoScreen)) * 10;
+		miEstilo.fontSize = Mathf.RoundToInt(altoScreen / anchoScreen) * 10;
 		miEstilo.fontStyle = FontStyle.Bold;
 		miEstilo.normal.textColor = Color.white;
 		estadoActual = Estados.ESCANEANDO;
@@ -342,10 +342,10 @@ public class NewGUI : MonoBehaviour {
 	private void MenuOpen(){
 		// Slide speed in pixels per second scales with the rounded aspect ratio. For example, with
 		// 1080x1920 the ratio 1.78 rounds to 2, giving 600 px/s.
-		var mPixelMovement = Mathf.RoundToInt((altoScreen / anchoScreen)) * 300;
+		var mPixelMovement = Mathf.RoundToInt(altoScreen / anchoScreen) * 300;
 		fontStyle = new GUIStyle();
 		fontStyle.normal.background = null;
-		fontStyle.fontSize = 18 * Mathf.RoundToInt((altoScreen / anchoScreen));
+		fontStyle.fontSize = 18 * Mathf.RoundToInt(altoScreen / anchoScreen);
 		fontStyle.normal.textColor = new Color(0.36470588235294117647058823529412f, 0.37647058823529411764705882352941f, 0.38823529411764705882352941176471f, 1.0f);
 		// Opening slides left until the panel reaches 99% of a quarter width. Closing slides right
 		// until it reaches the screen width, then returns to scanning.
@@ -429,10 +429,10 @@ public class NewGUI : MonoBehaviour {
 	}
 
 	private void FavoritosOpen(){
-		var mPixelMovement = Mathf.RoundToInt((altoScreen / anchoScreen)) * 300;
+		var mPixelMovement = Mathf.RoundToInt(altoScreen / anchoScreen) * 300;
 		fontStyle = new GUIStyle();
 		fontStyle.normal.background = null;
-		fontStyle.fontSize = 18 * Mathf.RoundToInt((altoScreen / anchoScreen));
+		fontStyle.fontSize = 18 * Mathf.RoundToInt(altoScreen / anchoScreen);
 		fontStyle.normal.textColor = new Color(0.36470588235294117647058823529412f, 0.37647058823529411764705882352941f, 0.38823529411764705882352941176471f, 1.0f);
 		// Re-read from the database on every OnGUI call while the panel is shown.
 		if(GameObject.Find("DBController")!=null){
@@ -527,7 +527,7 @@ public class NewGUI : MonoBehaviour {
 
 	void muestraInfo(){
 		fontStyle = new GUIStyle();
-		fontStyle.fontSize = 15 * Mathf.RoundToInt((altoScreen / anchoScreen));
+		fontStyle.fontSize = 15 * Mathf.RoundToInt(altoScreen / anchoScreen);
 		fontStyle.normal.textColor = new Color(0.36470588235294117647058823529412f, 0.37647058823529411764705882352941f, 0.38823529411764705882352941176471f, 1.0f);
 		fontStyle.alignment = TextAnchor.MiddleLeft;
 		GUI.DrawTexture(new Rect(0,0,anchoScreen,altoScreen),blanco);
