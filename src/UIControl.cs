@@ -112,7 +112,7 @@ public class UIControl : MonoBehaviour {
 		}
 
 		if (controladorDB == null && GameObject.Find("DBController") != null) {
-			controladorDB = GameObject.Find("DBController").GetComponent<ControlDBV2>() as ControlDBV2;
+			controladorDB = GameObject.Find("DBController").GetComponent<ControlDBV2>();
 		}
 		// CargaFavoritos uses controladorDB without a null check, so it must be set by this point.
 		CargaFavoritos();
