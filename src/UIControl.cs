@@ -543,12 +543,11 @@ public class UIControl : MonoBehaviour {
 	}
 	
 	public void LlamaEvento(string nomEvent){
-		string eventName = nomEvent;
 		Dictionary<string,object> eventData = new Dictionary<string, object>();
 		// Each event carries its own name as a true flag, plus the device identifier.
 		eventData.Add(nomEvent,true);
 		eventData.Add("userID",SystemInfo.deviceUniqueIdentifier);
-		UnityAnalytics.CustomEvent(eventName,eventData);
+		UnityAnalytics.CustomEvent(nomEvent,eventData);
 	}
 	
 	private void refreshGallery(string fileDestiny){
