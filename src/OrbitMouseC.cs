@@ -158,7 +158,7 @@ public class OrbitMouseC : MonoBehaviour {
 					touch2DeltaMagnitude = Input.GetTouch(1).deltaPosition.magnitude/Input.GetTouch(1).deltaTime;
 
 					// The fingers must close by at least 4 pixels (-10 + 5 <= 1) to widen the view
-					// by 4. Any smaller change, even none, narrows it by 4 (see 156). The result
+					// by 4. Any smaller change, even none, narrows it by 4. The result
 					// is always kept within 12 to 100 degrees.
 					if(zoomDistance+changeMinLimit<=1 && touch1DeltaMagnitude > speedMin && touch2DeltaMagnitude > speedMin)
 					{
