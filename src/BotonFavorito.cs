@@ -12,14 +12,14 @@ public class BotonFavorito: MonoBehaviour {
 	}
 	
 	public void DespliegaFavorito () {
-		int TIpoOverlay = -1;
+		int tipoOverlay = -1;
 		try{
 			// Single quotes are doubled so the name stays inside the SQL string literal.
 			string fileNameSql = (fileName ?? string.Empty).Replace("'", "''");
-			TIpoOverlay = controladorDB.SelectInt("SELECT ID_Tipo_Overlay FROM Overlays WHERE Overlay = '" + fileNameSql +"'", "ID_Tipo_Overlay");
+			tipoOverlay = controladorDB.SelectInt("SELECT ID_Tipo_Overlay FROM Overlays WHERE Overlay = '" + fileNameSql +"'", "ID_Tipo_Overlay");
 			// Type 2 plays the file full screen from persistent storage; any other type, including
 			// -1, opens the model viewer.
-			if (TIpoOverlay == 2)
+			if (tipoOverlay == 2)
 			{
 				Handheld.PlayFullScreenMovie(Application.persistentDataPath + "/" + fileName, Color.black) ;
 			}else	//En caso de ser cualquier otra cosa asumimos que es un modelo
