@@ -107,8 +107,8 @@ public class Camera360Control : MonoBehaviour {
 		scroll = GUI.VerticalScrollbar(new Rect(Screen.width-80, 25, 30, Screen.height/2), scroll, 1.0F, 0.0F, 360.0F);
 			//PRINTAR LA ORIENTACION
 		Rect textRect = new Rect(0,0,200, 200);
-		Quaternion z = gyro.attitude;
-		GUI.TextField(textRect, z.y.ToString());	
+		Quaternion orientacion = gyro.attitude;
+		GUI.TextField(textRect, orientacion.y.ToString());	
 		}
 		
 		// Only user changes to the scrollbar set the parent's yaw; other axes are kept.
