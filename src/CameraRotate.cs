@@ -27,12 +27,12 @@ public class CameraRotate : MonoBehaviour {
 			mFirstCall = false;
 		}
 
-		ObjectTracker tracker1 = TrackerManager.Instance.GetTracker<ObjectTracker>();
-		MarkerTracker tracker2 = TrackerManager.Instance.GetTracker<MarkerTracker>();
+		ObjectTracker objTracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
+		MarkerTracker markerTracker = TrackerManager.Instance.GetTracker<MarkerTracker>();
 		
 		// Runs every frame, before each cull.
-		tracker1.Start();
-		tracker2.Start();
+		objTracker.Start();
+		markerTracker.Start();
 		
 		CameraDevice.Instance.Start();
 		
