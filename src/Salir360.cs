@@ -2,11 +2,6 @@ using UnityEngine;
 
 public class Salir360 : MonoBehaviour {
 	
-	public Salir360()
-	{
-		
-	}
-	
 	/// <summary>
 	/// The Loading scene reads these preferences, so they must be written before it loads.
 	/// </summary>
