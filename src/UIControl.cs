@@ -112,7 +112,7 @@ public class UIControl : MonoBehaviour {
 		}
 
 		if (controladorDB == null && GameObject.Find("DBController") != null) {
-			controladorDB = GameObject.Find("DBController").GetComponent<ControlDBV2>() as ControlDBV2;
+			controladorDB = GameObject.Find("DBController").GetComponent<ControlDBV2>();
 		}
 		// CargaFavoritos uses controladorDB without a null check, so it must be set by this point.
 		CargaFavoritos();
@@ -543,12 +543,11 @@ public class UIControl : MonoBehaviour {
 	}
 	
 	public void LlamaEvento(string nomEvent){
-		string eventName = nomEvent;
 		Dictionary<string,object> eventData = new Dictionary<string, object>();
 		// Each event carries its own name as a true flag, plus the device identifier.
 		eventData.Add(nomEvent,true);
 		eventData.Add("userID",SystemInfo.deviceUniqueIdentifier);
-		UnityAnalytics.CustomEvent(eventName,eventData);
+		UnityAnalytics.CustomEvent(nomEvent,eventData);
 	}
 	
 	private void refreshGallery(string fileDestiny){
